@@ -1,0 +1,21 @@
+using System;
+
+namespace DistanceMobileCore
+{
+    public class NetworkException : NPRuntimeException
+    {
+        public NetworkException(String message)
+        {
+            // The base class is constructed without arguments; the message is assigned afterwards.
+            Message = message;
+        }
+    }
+
+    public class UpdateException : NPRuntimeException
+    {
+        public UpdateException(String message)
+        {
+            Message = message;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace DistanceMobileCore
+{
+    public class NPRuntimeException : Exception
+    {
+        public NPRuntimeException() { }
+
+        public NPRuntimeException(string message) { Message = message; }
+
+        private string message;
+
+        public string Message { get => message; set => message = value; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace DistanceMobile.Types
+{
+    /// <summary>
+    /// Currencies the user can choose from in the app.
+    /// </summary>
+    public enum CurrencyType
+    {
+        USD,
+        EURO
+    }
+}
