@@ -31,7 +31,7 @@ namespace DistanceMobileCore.Lib
 				random.GetBytes(randomKey);
 			using (var compressedStream = new MemoryStream(compressed.Length))
 			{
-				using (var cryptoStream = new CryptoStream(compressedStream, f.dj(randomKey, Convert.FromBase64String(randomKeyIv)), CryptoStreamMode.Write))
+				using (var cryptoStream = new CryptoStream(compressedStream, RijndaelTransformFactory.CreateEncryptor(randomKey, Convert.FromBase64String(randomKeyIv)), CryptoStreamMode.Write))
 					cryptoStream.Write(compressed, 0, compressed.Length);
 				var jobject = new JObject();
 				jobject.Add(ai.acq(11269), Convert.ToBase64String(randomKey));
@@ -40,7 +40,7 @@ namespace DistanceMobileCore.Lib
 				var jsonBytes = Encoding.UTF8.GetBytes(json);
 				using (var stream = new MemoryStream(jsonBytes.Length))
 				{
-					using (var cryptoStream = new CryptoStream(stream, f.dj(Convert.FromBase64String(primaryKey), Convert.FromBase64String(primaryIv)), CryptoStreamMode.Write))
+					using (var cryptoStream = new CryptoStream(stream, RijndaelTransformFactory.CreateEncryptor(Convert.FromBase64String(primaryKey), Convert.FromBase64String(primaryIv)), CryptoStreamMode.Write))
 						cryptoStream.Write(jsonBytes, 0, jsonBytes.Length);
 					return Convert.ToBase64String(stream.ToArray());
 				}
@@ -53,7 +53,7 @@ namespace DistanceMobileCore.Lib
 			var randomKey = new byte[32];
 			using (var outStream = new MemoryStream(input.Length))
 			{
-				using (var cryptoStream = new CryptoStream(outStream, f.dk(Convert.FromBase64String(primaryKey), Convert.FromBase64String(primaryIv)), CryptoStreamMode.Write))
+				using (var cryptoStream = new CryptoStream(outStream, RijndaelTransformFactory.CreateDecryptor(Convert.FromBase64String(primaryKey), Convert.FromBase64String(primaryIv)), CryptoStreamMode.Write))
 					cryptoStream.Write(input, 0, input.Length);
 				var output = outStream.ToArray();
 				var contents = new byte[output.Length - 32];
@@ -61,7 +61,7 @@ namespace DistanceMobileCore.Lib
 				Array.Copy(output, 32, contents, 0, contents.Length);
 				using (var stream = new MemoryStream(contents.Length))
 				{
-					using (var cryptoStream = new CryptoStream(stream, f.dk(randomKey, Convert.FromBase64String(randomKeyIv)), CryptoStreamMode.Write))
+					using (var cryptoStream = new CryptoStream(stream, RijndaelTransformFactory.CreateDecryptor(randomKey, Convert.FromBase64String(randomKeyIv)), CryptoStreamMode.Write))
 						cryptoStream.Write(contents, 0, contents.Length);
 					decompressed = Decompress(stream.ToArray());
 				}

@@ -132,6 +132,7 @@ namespace DistanceMobileCore.Lib
                 // ciphertext survives the form-urlencoded body; any failure in the chain is
                 // rethrown as one NPRuntimeException that drops the inner exception.
                 string value = CommunicatorCrypter.RandomKeyOldEncrypt(protocol.GetRequest());
+                uri = ServerConfig.Route(uri);
 
                 byte[] resultBytes = await Post<byte[]>(uri, System.Web.HttpUtility.UrlEncode(value));
 

@@ -1,0 +1,6 @@
+namespace DistanceMobileCore.Net.Protocols.Old
+{
+    public class AppVersionCheck : BaseProtocol
+    {
+    }
+}
