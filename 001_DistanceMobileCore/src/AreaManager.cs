@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using DistanceMobileCore.Lib;
 using DistanceMobileCore.Types;
+using Polygon = Xamarin.Forms.GoogleMaps.Polygon;
 
 namespace DistanceMobileCore {
     public static class AreaManager {

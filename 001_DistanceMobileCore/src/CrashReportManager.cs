@@ -81,6 +81,8 @@ namespace DistanceMobileCore {
 
         public static void SendReport(Exception exception, string message) {
             try {
+                // The sender loads the saved queue first, so this report is not read back twice.
+                StartSendServer();
                 StackFrame[] stackFrames = new StackTrace(true).GetFrames();
                 CrashReport crashReport = new CrashReport();
                 for (int i = 0; i < stackFrames.Length; i++) {
@@ -97,7 +99,6 @@ namespace DistanceMobileCore {
                 } catch (Exception) {
                     //ignore
                 }
-                StartSendServer();
             } catch (Exception) {
             }
         }

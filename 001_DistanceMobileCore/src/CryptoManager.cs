@@ -161,7 +161,7 @@ namespace DistanceMobileCore
         /// </summary>
         private void LoadSaveKey()
         {
-            byte[] keySource = new byte[1024];
+            byte[] keySource = null;
 
             string saveKeyPath = FileManager.GetFilePath(AndroidConstants.ENVIRONMENT_KEY);
             if (System.IO.File.Exists(saveKeyPath))

@@ -87,7 +87,7 @@ namespace DistanceMobileCore
             {
                 // Only routing-point ports get a clickable marker; all others use the
                 // non-clickable type.
-                markerType = port.Type == PortType.RP ? MarkerManager.MarkerType.PORT : MarkerManager.MarkerType.NONE_CLICK;
+                markerType = port.Type == PortType.RoutingPoint ? MarkerManager.MarkerType.PORT : MarkerManager.MarkerType.NONE_CLICK;
 
                 portPin = BitmapDescriptorFactory.FromView(new PortPin());
                 drewPins.Add(

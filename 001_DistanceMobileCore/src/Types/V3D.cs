@@ -15,6 +15,10 @@ namespace DistanceMobileCore.Types
 
         public double Z { get; set; }
 
+        public V3D()
+        {
+        }
+
         /// <summary>
         /// コンストラクタ
         /// </summary>
