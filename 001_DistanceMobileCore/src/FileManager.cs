@@ -20,7 +20,7 @@ namespace DistanceMobileCore
 
         private const string EmptySlotName = "EMPTY";
 
-        private static string PersonalFolder => Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+        private static string PersonalFolder => Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 
         public static string GetFilePath(string name)
         {
