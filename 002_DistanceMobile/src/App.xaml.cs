@@ -37,7 +37,9 @@ namespace DistanceMobile
             
             DependencyService.Register<DataStore>();
             DependencyService.Register<NavigationService>();
-            DependencyService.Register<IKeyboardHelper>();
+            // IKeyboardHelper is found from the platform's [assembly: Dependency] (the Android KeyboardHelper).
+
+            new CommunityToolkitInitializer().Init();
 
             // Runs before InitializeComponent, so threads created from here on take the default
             // culture.

@@ -1,7 +1,7 @@
 using Xamarin.CommunityToolkit.Helpers;
 
 /// <summary>
-/// Wraps XCT.Init in an instance call; App never calls it.
+/// Wraps XCT.Init in an instance call; App calls it once at start.
 /// </summary>
 internal sealed class CommunityToolkitInitializer
 {

@@ -229,7 +229,7 @@ namespace DistanceMobile.Controls
             // editable and not in button style.
             var endMask = !IsReadOnly && !IsButtonStyle ? "  \0" : "";
             dateLabel.Text = string.Format(new CultureInfo("eu-EU"), $"{{0:{format}{endMask}}}", DateTime);
-            timeLabel.Text = string.Format(new CultureInfo("eu-EU"), $"{{0:hh:mm{endMask}}}", DateTime);
+            timeLabel.Text = string.Format(new CultureInfo("eu-EU"), $"{{0:HH:mm{endMask}}}", DateTime);
 
 
         }

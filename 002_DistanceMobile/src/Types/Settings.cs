@@ -4,7 +4,7 @@ using DistanceMobileCore.Types;
 namespace DistanceMobile.Types
 {
     /// <summary>
-    /// User preferences with their defaults: date pattern mm/dd/yy, hours, Suez and Panama allowed,
+    /// User preferences with their defaults: date pattern MM/dd/yy, hours, Suez and Panama allowed,
     /// Kiel not allowed, typhoon display and auto sign-in on.
     /// </summary>
     public class Settings : ObservableData
@@ -13,7 +13,7 @@ namespace DistanceMobile.Types
         /// The date pattern is kept as a plain string, so its value must match whatever the
         /// formatting code expects.
         /// </summary>
-        private string dateType = "mm/dd/yy";
+        private string dateType = "MM/dd/yy";
         private TimeUnitType _timeUnitType = TimeUnitType.Hours;
         private CurrencyType _currencyType;
         private bool showTyphoon = true;

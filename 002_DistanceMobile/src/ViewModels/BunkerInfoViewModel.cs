@@ -26,6 +26,14 @@ namespace DistanceMobile.ViewModels
 
         public object SelectedConsumption { get => selectedConsumption; set => selectedConsumption = value; }
 
+        /// <summary>
+        /// The fuel types offered by the page's fuel picker.
+        /// </summary>
+        public Array BunkerTypes => Enum.GetValues(typeof(BunkerType));
+
+        private string priceText;
+        public string PriceText { get => priceText; set => SetProperty(ref priceText, value); }
+
         public BunkerData Bunker
         {
             get => bunker;
@@ -138,6 +146,7 @@ namespace DistanceMobile.ViewModels
         {
             ChangeBunkerValue(type, price);
             CalculateBunkerAmount();
+            PriceText = $"{type.ToString().ToUpper()} {price:N2} / {Bunker.BunkerCost:N2}";
         }
 
         /// <summary>

@@ -2,10 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using DistanceMobile.Types;
-using DistanceMobile.Calc;
 using DistanceMobileCore;
 using DistanceMobileCore.Types;
-using DistanceMobileCore.Localization.Excels;
 using DistanceMobileCore.Calculators;
 
 using Xamarin.Forms;
@@ -117,7 +115,8 @@ namespace DistanceMobile.ViewModels {
 
         /// <summary>
         /// Each assignment can raise PropertyChanged and trigger a recalculation. The final
-        /// Calculate covers the bunker cost, which goes through no handler here.
+        /// Calculate covers the bunker cost, which goes through no handler here; it is kept as a
+        /// lump sum of zero, since Calculate otherwise works it out again from consumption.
         /// </summary>
         public void Clear() {
             EstimationData.Quantity = decimal.Zero;
@@ -128,6 +127,7 @@ namespace DistanceMobile.ViewModels {
             EstimationData.OtherCharge = decimal.Zero;
             EstimationData.DailyHire = decimal.Zero;
             EstimationData.AddressCommission = decimal.Zero;
+            BunkerData.IsLumpsum = true;
             BunkerData.BunkerCost = 0;
             BaseViewModel.DataStore.Calculate();
         }

@@ -6,7 +6,6 @@ using DistanceMobileCore;
 using DistanceMobileCore.Types;
 using DistanceMobile.Types;
 using DistanceMobile;
-using DistanceMobile.Extensions;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
@@ -16,7 +15,7 @@ namespace DistanceMobile.ViewModels
 {
     public class MapViewModel: BaseViewModel
     {
-        static SecaBypassOption bypassOption = SecaBypassOption.NotDecided;
+        static SecaBypassOption bypassOption = SecaBypassOption.NONE;
         public static Settings Setting { get; set; } = DataStore.Setting;
 
         public static List<KeyValuePair<int, string>> RpList { get; set; } = new List<KeyValuePair<int, string>>();
@@ -60,7 +59,7 @@ namespace DistanceMobile.ViewModels
                     // The bypass choice is static and reused between calls, so it is reset here
                     // only when the user will be asked again; otherwise the previous choice
                     // carries over.
-                    bypassOption = SecaBypassOption.NotDecided;
+                    bypassOption = SecaBypassOption.NONE;
                 }
 
                 // Options are copied from the current settings before every calculation, because
@@ -86,20 +85,20 @@ namespace DistanceMobile.ViewModels
                         string selected = await Application.Current.MainPage.DisplayActionSheet("ECA bypass option", cancelText, null, noBypassText, bypassText, minimumSecaText);
 
                         // Dismissing the sheet yields null, so null, Cancel and Keep route all
-                        // leave the first result standing and bypassOption stays NotDecided.
+                        // leave the first result standing and bypassOption stays NONE.
                         if (selected == null || selected == noBypassText || selected == cancelText)
                         {
                             await Task.Delay(100);
                         }
                         else
                         {
-                            // Any other choice defaults to Bypass; only the Minimize ECA text,
-                            // matched ignoring case, switches it to MinimumSeca, and the route is
+                            // Any other choice defaults to NORMAL (bypass); only the Minimize ECA text,
+                            // matched ignoring case, switches it to SHORTEST, and the route is
                             // then recomputed with that option.
-                            bypassOption = SecaBypassOption.Bypass;
+                            bypassOption = SecaBypassOption.NORMAL;
                             if (selected.Equals(minimumSecaText, StringComparison.InvariantCultureIgnoreCase))
                             {
-                                bypassOption = SecaBypassOption.MinimumSeca;
+                                bypassOption = SecaBypassOption.SHORTEST;
                             }
 
                             await GetDistanceManager.GetDistance(historyList, requestPortList, bypassOption);

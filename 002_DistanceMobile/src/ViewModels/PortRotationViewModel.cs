@@ -165,7 +165,7 @@ namespace DistanceMobile.ViewModels
                     await Device.InvokeOnMainThreadAsync(() =>
                     {
                         MapViewModel.InvokeDrawEvent(this);
-                        mainPage.SwitchTab(Setting.IsMoveToMapAfterGetDistance ? MainPageTabType.Map : MainPageTabType.List);
+                        mainPage.SwitchTab(Setting.IsMoveToMapAfterGetDistance ? MainPageTabType.Map : MainPageTabType.PortRotation);
                     });
                 } 
                 catch (Exception ex)

@@ -1,11 +1,9 @@
 using System;
 using System.Globalization;
 using System.Threading.Tasks;
-using DistanceMobile.Renderers;
 using Xamarin.Forms;
 using DistanceMobileCore.Types;
 using DistanceMobile.Types;
-using DistanceMobile.Models;
 
 namespace DistanceMobile.ViewModels
 {
@@ -170,12 +168,12 @@ namespace DistanceMobile.ViewModels
 
         string FormatWithEca(double value, double? valueIncludeEca = null)
         {
-            return $"{string.Format("{0:N2}",value)}{(valueIncludeEca != null? $"({string.Format("{0:N2}",valueIncludeEca)})":" nm")}";
+            return $"{string.Format("{0:N2}",value)}{(valueIncludeEca != null? $"({string.Format("{0:N2}",valueIncludeEca)})":"")}";
         }
 
         string FormatDuration(double value, double? valueIncludeEca = null)
         {
-            if (Setting.TimeUnitType == TimeUnitType.Day)
+            if (Setting.TimeUnitType == TimeUnitType.Hours)
             {
                 value = value * 24;
                 valueIncludeEca = valueIncludeEca * 24;

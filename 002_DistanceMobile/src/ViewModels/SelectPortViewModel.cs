@@ -47,6 +47,19 @@ namespace DistanceMobile.ViewModels
         public IPort Port { get => port; set => SetProperty(ref port, value); }
         public bool IsSaved = false;
 
+        /// <summary>
+        /// The coordinate format being entered; the three radio buttons of the coordinate tab
+        /// choose it.
+        /// </summary>
+        public CoordinateType CoordinateType { get => coordinateType; set => SetProperty(ref coordinateType, value); }
+        CoordinateType coordinateType = CoordinateType.Dms;
+
+        public void ChooseCoordinateQ1() => CoordinateType = CoordinateType.Dms;
+
+        public void ChooseCoordinateQ2() => CoordinateType = CoordinateType.Dm;
+
+        public void ChooseCoordinateQ3() => CoordinateType = CoordinateType.Decimal;
+
         //Check that all data is present.
         //Otherwise the first time the user opens this page, ports are empty.
         public async Task<bool> CheckPortRps()
@@ -145,9 +158,9 @@ namespace DistanceMobile.ViewModels
 
             //Decimal
             this.CoordinateViewData.LatitudeDecimal = Math.Abs((decimal)lat);
-            this.CoordinateViewData.LatitudeDirection = lat < 0 ? LatitudeDirectionType.South : LatitudeDirectionType.North;
+            this.CoordinateViewData.LatitudeDirection = lat < 0 ? LatitudeDirectionType.S : LatitudeDirectionType.N;
             this.CoordinateViewData.LongitudeDecimal = Math.Abs((decimal)lon);
-            this.CoordinateViewData.LongitudeDirection = lon < 0 ? LongitudeDirectionType.West : LongitudeDirectionType.East;
+            this.CoordinateViewData.LongitudeDirection = lon < 0 ? LongitudeDirectionType.W : LongitudeDirectionType.E;
 
             // The offset is kept as fractional hours, so a 5:30 zone is held as 5.5.
             this.CoordinateViewData.TimeZoneItem = offset.TotalHours;
@@ -368,13 +381,13 @@ namespace DistanceMobile.ViewModels
                 if (this.rItem != null)
                 {
                     this.rItem.Port = port;
-                    await DataStore.UpdateItem(this.rItem);
+                    DataStore.UpdateItem(this.rItem);
                 }
                 else
                 {
                     //add new row
                     var item = new PortRotationItem { Port = port };
-                    await DataStore.AddItem(item);
+                    DataStore.AddItem(item);
                 }
 
                 IsSaved = true;
@@ -392,11 +405,11 @@ namespace DistanceMobile.ViewModels
         {
 
             //Validate and Create Coordinate Object
-            var lat = Math.Round(CoordinateViewData.LatitudeDirection == LatitudeDirectionType.North ?
+            var lat = Math.Round(CoordinateViewData.LatitudeDirection == LatitudeDirectionType.N ?
                     (double)CoordinateViewData.LatitudeDecimal :
                     -(double)CoordinateViewData.LatitudeDecimal, 10);
 
-            var lon = CoordinateViewData.LongitudeDirection == LongitudeDirectionType.East ?
+            var lon = CoordinateViewData.LongitudeDirection == LongitudeDirectionType.E ?
                     (double)CoordinateViewData.LongitudeDecimal :
                     -(double)CoordinateViewData.LongitudeDecimal;
 

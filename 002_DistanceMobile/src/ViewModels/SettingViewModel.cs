@@ -37,7 +37,7 @@ namespace DistanceMobile.ViewModels
                 new SettingViewItem("Environment Setting", "Date format", "is the combination of date and time format.", "yyyy-MM-dd HH:mm"),
                 new SettingViewItem("Environment Setting", "Time format", "", "Hours"),
                 new SettingViewItem("Environment Setting", "Currency", "", "USD"),
-                new SettingViewItem("Environment Setting", "Default speed", "is a default speed of the ship while computing the distance.", "In Ballast(13.00) / Laden(14.00)"),
+                new SettingViewItem("Environment Setting", "Default speed", "is a default speed of the ship while computing the distance.", "In Ballast(14.00) / Laden(13.00)"),
 
                 new SettingViewItem("Google Maps Setting", "Typhoon", "An icon of Typhoon is shown as on the map.", "true", true, false),
                 new SettingViewItem("Google Maps Setting", "ChangeMapType", "", "Hybrid"),
@@ -52,6 +52,10 @@ namespace DistanceMobile.ViewModels
                 new SettingViewItem("Misc.", "Suez Canal", "99 km(long channel, one way, 64 km / minute)", null),
                 new SettingViewItem("Misc.", "Panama Canal", "82 km(short channel, both ways, 9 km / minute)", null),
                 new SettingViewItem("Misc.", "Kiel Canal", "98 km(long channel, one way, 64 km / minute)", null),
+                new SettingViewItem("Misc.", "User Guide", "", null),
+                new SettingViewItem("Misc.", "User Agreement", "", null),
+                new SettingViewItem("Misc.", "Privacy Policy", "", null),
+                new SettingViewItem("Misc.", "Open Source Licenses", "", null),
                 new SettingViewItem("Misc.", "Version", AppInfo.AppVersionMajor.ToString(), null)
             };
         }
@@ -89,23 +93,23 @@ namespace DistanceMobile.ViewModels
         {
             // Renders the current time with the saved pattern as a preview; a fixed culture keeps
             // month and day names the same on every device.
-            Items.Find(e => e.Name == "Date format").Content = DateTime.Now.ToString(Setting.DateType, new CultureInfo("es-ES"));
-            Items.Find(e => e.Name == "Time format").Content = Setting.TimeUnitType.ToString();
-            Items.Find(e => e.Name == "Currency").Content = Setting.CurrencyType.ToString();
-            Items.Find(e => e.Name == "Default speed").Content = $"In Ballast({Setting.DefaultBallastSpeed}) / Laden({Setting.DefaultLadenSpeed})";
-            Items.Find(e => e.Name == "AntiPiracy").Content = Setting.AntiPiracy.ConvertText();
+            Items.Find(e => e.Title == "Date format").Content = DateTime.Now.ToString(Setting.DateType, new CultureInfo("es-ES"));
+            Items.Find(e => e.Title == "Time format").Content = Setting.TimeUnitType.ToString();
+            Items.Find(e => e.Title == "Currency").Content = Setting.CurrencyType.ToString();
+            Items.Find(e => e.Title == "Default speed").Content = $"In Ballast({Setting.DefaultBallastSpeed}) / Laden({Setting.DefaultLadenSpeed})";
+            Items.Find(e => e.Title == "AntiPiracy").Content = Setting.AntiPiracy.ConvertText();
 
-            Items.Find(e => e.Name == "Typhoon").Content = Setting.IsShowTyphoon ? "true" : "false";
-            Items.Find(e => e.Name == "Hide bypass option").Content = Setting.IsShowBypassOption ? "true" : "false";
-            Items.Find(e => e.Name == "MoveToMap after GetDistance").Content = Setting.IsMoveToMapAfterGetDistance ? "The map will be moved automatically after getting the distance." : "The map will not move automatically after getting the distance.";
-            Items.Find(e => e.Name == "Auto Sign In").Content = Setting.IsAutoSignIn ? "Automatically sign in when launching the app." : "Sign in is required every time the app is launched.";
+            Items.Find(e => e.Title == "Typhoon").Content = Setting.IsShowTyphoon ? "true" : "false";
+            Items.Find(e => e.Title == "Hide bypass option").Content = Setting.IsShowBypassOption ? "true" : "false";
+            Items.Find(e => e.Title == "MoveToMap after GetDistance").Content = Setting.IsMoveToMapAfterGetDistance ? "The map will be moved automatically after getting the distance." : "The map will not move automatically after getting the distance.";
+            Items.Find(e => e.Title == "Auto Sign In").Content = Setting.IsAutoSignIn ? "Automatically sign in when launching the app." : "Sign in is required every time the app is launched.";
 
             // Builds a comma-separated list of allowed canals in a fixed order; with Suez and Kiel
             // allowed it gives "Suez Canal, Kiel Canal", and with none it is an empty string.
             var temp = Setting.IsSuezAllowed ? "Suez Canal" : "";
             temp += Setting.IsPanamaAllowed ? string.IsNullOrWhiteSpace(temp) ? "Panama Canal" : ", Panama Canal" : "";
             temp += Setting.IsKielAllowed ? string.IsNullOrWhiteSpace(temp) ? "Kiel Canal" : ", Kiel Canal" : "";
-            Items.Find(e => e.Name == "Allowed Canal").Content = temp;
+            Items.Find(e => e.Title == "Allowed Canal").Content = temp;
         }
 
         /// <summary>
@@ -114,10 +118,10 @@ namespace DistanceMobile.ViewModels
         /// </summary>
         private void LoadSettingsToggle()
         {
-            Items.Find(e => e.Name == "Typhoon").IsToggled = Setting.IsShowTyphoon;
-            Items.Find(e => e.Name == "Hide bypass option").IsToggled = Setting.IsShowBypassOption;
-            Items.Find(e => e.Name == "MoveToMap after GetDistance").IsToggled = Setting.IsMoveToMapAfterGetDistance;
-            Items.Find(e => e.Name == "Auto Sign In").IsToggled = Setting.IsAutoSignIn;
+            Items.Find(e => e.Title == "Typhoon").IsToggled = Setting.IsShowTyphoon;
+            Items.Find(e => e.Title == "Hide bypass option").IsToggled = Setting.IsShowBypassOption;
+            Items.Find(e => e.Title == "MoveToMap after GetDistance").IsToggled = Setting.IsMoveToMapAfterGetDistance;
+            Items.Find(e => e.Title == "Auto Sign In").IsToggled = Setting.IsAutoSignIn;
         }
         
         public async Task ChangeShowTyphoon(bool? value = null)

@@ -1,6 +1,5 @@
 using DevExpress.Mobile.Core;
 using DevExpress.XamarinForms.Grid;
-using DistanceMobile.AppResources;
 using DistanceMobile.Controls;
 using DistanceMobile.Extension;
 using DistanceMobile.Helpers;
@@ -16,16 +15,11 @@ namespace DistanceMobile.Views
 {
     public partial class BunkerInfoPage : ContentPage
     {
-        async Task Build()
-        {
-            InitializeComponent();
-        }
-
         private async void ChangeBallast(object sender, EventArgs e)
         {
             // A null ballast value is offered as 0 in the popup, with the allowed range 0 to
             // 100000.
-            var ballastText = await ShowInputPopup(AppResource.CalculationBallastConsumption, viewModel.Bunker.BunkerConsumption.NormalMain.Ballast ?? 0, 0, 100000);
+            var ballastText = await ShowInputPromptAsync(AppResources.CalculationBallastConsumption, viewModel.Bunker.BunkerConsumption.NormalMain.Ballast ?? 0, 0, 100000);
             // Text that does not parse as a double leaves every value unchanged and skips the
             // refresh.
             if (double.TryParse(ballastText, out double ballast))
@@ -49,7 +43,7 @@ namespace DistanceMobile.Views
         {
             // Same flow as ballast: null shows as 0, the entry is capped, and an empty ECA value
             // is seeded.
-            var ladenText = await ShowInputPopup(AppResource.CalculationLadenConsumption, viewModel.Bunker.BunkerConsumption.NormalMain.Laden ?? 0, 0,100000);
+            var ladenText = await ShowInputPromptAsync(AppResources.CalculationLadenConsumption, viewModel.Bunker.BunkerConsumption.NormalMain.Laden ?? 0, 0,100000);
             if (double.TryParse(ladenText, out double laden))
             {
                 viewModel.Bunker.BunkerConsumption.NormalMain.Laden = laden.LimitMaxValue(100000);
@@ -64,7 +58,7 @@ namespace DistanceMobile.Views
         private async void ChangeIdle(object sender, EventArgs e)
         {
             // Same flow as ballast, applied to the idle figures.
-            var idleText = await ShowInputPopup("Idle consumption", viewModel.Bunker.BunkerConsumption.NormalMain.Idle ?? 0, 0, 100000);
+            var idleText = await ShowInputPromptAsync("Idle consumption", viewModel.Bunker.BunkerConsumption.NormalMain.Idle ?? 0, 0, 100000);
             if (double.TryParse(idleText, out double idle))
             {
                 viewModel.Bunker.BunkerConsumption.NormalMain.Idle = idle.LimitMaxValue(100000);
@@ -79,7 +73,7 @@ namespace DistanceMobile.Views
         private async void ChangeWork(object sender, EventArgs e)
         {
             // Same flow as ballast, applied to the work figures.
-            var workText = await ShowInputPopup("Work consumption", viewModel.Bunker.BunkerConsumption.NormalMain.Work ?? 0, 0, 100000);
+            var workText = await ShowInputPromptAsync("Work consumption", viewModel.Bunker.BunkerConsumption.NormalMain.Work ?? 0, 0, 100000);
             if (double.TryParse(workText, out double work))
             {
                 viewModel.Bunker.BunkerConsumption.NormalMain.Work = work.LimitMaxValue(100000);
@@ -93,7 +87,7 @@ namespace DistanceMobile.Views
 
         private async void ChangePrice(object sender, EventArgs e)
         {
-            var priceText = await ShowInputPopup(AppResource.CalculationNormalConsumption,viewModel.Bunker.NormalMainPrice,0,100000);
+            var priceText = await ShowInputPromptAsync(AppResources.Price,viewModel.Bunker.NormalMainPrice,0,100000);
             if (double.TryParse(priceText, out double price))
             {
                 viewModel.Bunker.NormalMainPrice = price.LimitMaxValue(100000);
@@ -102,13 +96,13 @@ namespace DistanceMobile.Views
                 viewModel.OnPriceValueChanged(viewModel.Bunker.BunkerConsumption.NormalMain.BunkerType.Value, viewModel.Bunker.NormalMainPrice);
                 // Set only after the price change has been applied, so the label shows the updated
                 // text.
-                hr.Text = $"{AppResource.Price}{Environment.NewLine}" + $"{viewModel.PriceText}";
+                PriceHintLabel.Text = $"{AppResources.Price}{Environment.NewLine}" + $"{viewModel.PriceText}";
             }
         }
 
         private async void ChangeEcaBallast(object sender, EventArgs e)
         {
-            var ballastText = await ShowInputPopup("ECA ballast consumption", viewModel.Bunker.BunkerConsumption.EcaMain.Ballast ?? 0, 0, 100000);
+            var ballastText = await ShowInputPromptAsync("ECA ballast consumption", viewModel.Bunker.BunkerConsumption.EcaMain.Ballast ?? 0, 0, 100000);
             if (double.TryParse(ballastText, out double ballast))
             {
                 // ECA edits never write back to the normal values. Seeding only goes from normal
@@ -120,7 +114,7 @@ namespace DistanceMobile.Views
 
         private async void ChangeEcaLaden(object sender, EventArgs e)
         {
-            var ladenText = await ShowInputPopup("ECA laden consumption", viewModel.Bunker.BunkerConsumption.EcaMain.Laden ?? 0, 0, 100000);
+            var ladenText = await ShowInputPromptAsync("ECA laden consumption", viewModel.Bunker.BunkerConsumption.EcaMain.Laden ?? 0, 0, 100000);
             if (double.TryParse(ladenText, out double laden))
             {
                 // Updates only the ECA laden value, capped at 100000.
@@ -131,7 +125,7 @@ namespace DistanceMobile.Views
 
         private async void ChangeEcaIdle(object sender, EventArgs e)
         {
-            var idleText = await ShowInputPopup("ECA idle consumption", viewModel.Bunker.BunkerConsumption.EcaMain.Idle ?? 0, 0, 100000);
+            var idleText = await ShowInputPromptAsync("ECA idle consumption", viewModel.Bunker.BunkerConsumption.EcaMain.Idle ?? 0, 0, 100000);
             if (double.TryParse(idleText, out double idle))
             {
                 // Updates only the ECA idle value, capped at 100000.

@@ -2,8 +2,6 @@ using DevExpress.XamarinForms.Editors;
 using DevExpress.XamarinForms.Editors.Validation;
 using DistanceMobile.Extension;
 using DistanceMobile.ViewModels;
-using DistanceMobileCore.Logs;
-using DistanceMobileCore.SysJob;
 using DistanceMobileCore.Types;
 using System;
 using System.Linq;
@@ -14,15 +12,13 @@ using Xamarin.Forms.Xaml;
 
 namespace DistanceMobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BunkerInfoPage : ContentPage
     {
-        private BunkerInfoViewModel viewModel;
         private bool isPriceConfirmed;
 
         private async void OnEcaSubPriceTapped(object sender, EventArgs e)
         {
-            if (double.TryParse(await RequestPriceAsync("", viewModel.Bunker.EcaSubPrice, 0d, 100000d), out double price))
+            if (double.TryParse(await ShowInputPromptAsync("", viewModel.Bunker.EcaSubPrice, 0d, 100000d), out double price))
             {
                 // The entry's MaxValue already limits input. This caps the value a second time
                 // before it is stored.
@@ -69,7 +65,7 @@ namespace DistanceMobile.Views
 
         private async void OnBunkerCostTapped(object sender, EventArgs e)
         {
-            if (double.TryParse(await RequestPriceAsync("", viewModel.Bunker.BunkerCost, 0d, 9.99999999999e+11), out double cost))
+            if (double.TryParse(await ShowInputPromptAsync("", viewModel.Bunker.BunkerCost, 0d, 9.99999999999e+11), out double cost))
             {
                 // An unchanged cost returns early so the current bunker data is not replaced.
                 if (viewModel.Bunker.BunkerCost == cost)
@@ -86,7 +82,7 @@ namespace DistanceMobile.Views
             }
         }
 
-        private async Task<string> RequestPriceAsync(string title, double value, double minValue, double maxValue)
+        private async Task<string> ShowInputPromptAsync(string title, double value, double minValue, double maxValue)
         {
             EntryPriceLabel.Text = title;
             // The limits are converted to decimal for the editor. 9.99999999999e+11 fits within

@@ -13,17 +13,28 @@ namespace DistanceMobile.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EstimationAnalyzerPage : ContentPage
     {
+        private readonly EstimationAnalyzerViewModel viewModel;
+
         public EstimationAnalyzerPage()
         {
             InitializeComponent();
+            BindingContext = viewModel = new EstimationAnalyzerViewModel();
         }
 
-        protected override async void OnAppearing()
+        protected override void OnAppearing()
         {
             base.OnAppearing();
+            viewModel.OnAppearing();
+        }
+
+        /// <summary>
+        /// An input out of range shows its message and leaves the user on the page.
+        /// </summary>
+        async void OnApplyClicked(object sender, EventArgs args)
+        {
             try
             {
-                await bsl.Apply();
+                await viewModel.Apply();
             }
             catch (NPRuntimeException e)
             {

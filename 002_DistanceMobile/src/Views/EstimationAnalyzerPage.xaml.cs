@@ -38,14 +38,14 @@ namespace DistanceMobile.Views
                 Margin = new Thickness(10, 0, 0, 0),
                 HeightRequest = 40
             };
-            analyzerComboBox.SetBinding(ComboBoxEdit.SelectedValueProperty, "SelectedEstimatonAnalyzer");
+            analyzerComboBox.SetBinding(ComboBoxEdit.SelectedValueProperty, "EstimationAnalyzerType");
             analyzerComboBox.SetValue(EditBase.TextFontSizeProperty, Device.GetNamedSize(NamedSize.Medium, analyzerComboBox));
             analyzerComboBox.SetValue(ItemsEditBase.ItemsSourceProperty, new[]
             {
-                EstimatonAnalyzerType.Analysis,
-                EstimatonAnalyzerType.DecisionTree,
-                EstimatonAnalyzerType.NaiveBayes,
-                EstimatonAnalyzerType.NearestNeighbor
+                EstimatonAnalyzerType.Freight,
+                EstimatonAnalyzerType.Quantity,
+                EstimatonAnalyzerType.Hire,
+                EstimatonAnalyzerType.Profit
             });
             mainStack.Children.Add(analyzerComboBox);
 
@@ -54,18 +54,18 @@ namespace DistanceMobile.Views
             selectionGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
 
             var captionStack = new StackLayout();
-            captionStack.Children.Add(CreateAnalyzerCaption("Analyzer", EstimatonAnalyzerType.Analysis));
-            captionStack.Children.Add(CreateAnalyzerCaption("Harris", EstimatonAnalyzerType.DecisionTree));
-            captionStack.Children.Add(CreateAnalyzerCaption("Naive Bayes", EstimatonAnalyzerType.NaiveBayes));
-            captionStack.Children.Add(CreateAnalyzerCaption("kNN", EstimatonAnalyzerType.NearestNeighbor));
+            captionStack.Children.Add(CreateAnalyzerCaption("Freight", EstimatonAnalyzerType.Freight));
+            captionStack.Children.Add(CreateAnalyzerCaption("Quantity", EstimatonAnalyzerType.Quantity));
+            captionStack.Children.Add(CreateAnalyzerCaption("Daily hire", EstimatonAnalyzerType.Hire));
+            captionStack.Children.Add(CreateAnalyzerCaption("Profit", EstimatonAnalyzerType.Profit));
             selectionGrid.Children.Add(captionStack);
 
             var editorStack = new StackLayout();
             Grid.SetColumn(editorStack, 1);
-            editorStack.Children.Add(CreateParameterEditor("NearestNeighbourK", 20m, 1m, EstimatonAnalyzerType.Analysis));
-            editorStack.Children.Add(CreateParameterEditor("DecisionTreeRuleMaxCount", 20m, 1m, EstimatonAnalyzerType.DecisionTree));
-            editorStack.Children.Add(CreateParameterEditor("NaiveBayesLambda", 20m, 1m, EstimatonAnalyzerType.NaiveBayes));
-            editorStack.Children.Add(CreateParameterEditor("LearningRatio", 20m, -20m, EstimatonAnalyzerType.NearestNeighbor));
+            editorStack.Children.Add(CreateParameterEditor("Estimation.Freight", 999999m, 0m, EstimatonAnalyzerType.Freight));
+            editorStack.Children.Add(CreateParameterEditor("Estimation.Quantity", 999999m, 0m, EstimatonAnalyzerType.Quantity));
+            editorStack.Children.Add(CreateParameterEditor("Estimation.DailyHire", 999999999999m, 0m, EstimatonAnalyzerType.Hire));
+            editorStack.Children.Add(CreateParameterEditor("Estimation.Profit", 999999999999m, -999999999999m, EstimatonAnalyzerType.Profit));
             selectionGrid.Children.Add(editorStack);
             mainStack.Children.Add(selectionGrid);
 
@@ -74,24 +74,24 @@ namespace DistanceMobile.Views
             summaryGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
 
             var summaryCaptionStack = new StackLayout();
-            summaryCaptionStack.Children.Add(CreateSummaryCaption("Analyzer", EstimatonAnalyzerType.Analysis));
-            summaryCaptionStack.Children.Add(CreateSummaryCaption("Harris", EstimatonAnalyzerType.DecisionTree));
-            summaryCaptionStack.Children.Add(CreateSummaryCaption("Naive Bayes", EstimatonAnalyzerType.NaiveBayes));
-            summaryCaptionStack.Children.Add(CreateSummaryCaption("kNN", EstimatonAnalyzerType.NearestNeighbor));
+            summaryCaptionStack.Children.Add(CreateSummaryCaption("Freight", EstimatonAnalyzerType.Freight));
+            summaryCaptionStack.Children.Add(CreateSummaryCaption("Quantity", EstimatonAnalyzerType.Quantity));
+            summaryCaptionStack.Children.Add(CreateSummaryCaption("Daily hire", EstimatonAnalyzerType.Hire));
+            summaryCaptionStack.Children.Add(CreateSummaryCaption("Profit", EstimatonAnalyzerType.Profit));
             summaryGrid.Children.Add(summaryCaptionStack);
 
             var summaryValueStack = new StackLayout();
             Grid.SetColumn(summaryValueStack, 1);
-            summaryValueStack.Children.Add(CreateSummaryValue("NearestNeighbourK", EstimatonAnalyzerType.Analysis));
-            summaryValueStack.Children.Add(CreateSummaryValue("DecisionTreeRuleMaxCount", EstimatonAnalyzerType.DecisionTree));
-            summaryValueStack.Children.Add(CreateSummaryValue("NaiveBayesLambda", EstimatonAnalyzerType.NaiveBayes));
-            summaryValueStack.Children.Add(CreateSummaryValue("LearningRatio", EstimatonAnalyzerType.NearestNeighbor));
+            summaryValueStack.Children.Add(CreateSummaryValue("Estimation.Freight", EstimatonAnalyzerType.Freight));
+            summaryValueStack.Children.Add(CreateSummaryValue("Estimation.Quantity", EstimatonAnalyzerType.Quantity));
+            summaryValueStack.Children.Add(CreateSummaryValue("Estimation.DailyHire", EstimatonAnalyzerType.Hire));
+            summaryValueStack.Children.Add(CreateSummaryValue("Estimation.Profit", EstimatonAnalyzerType.Profit));
             summaryGrid.Children.Add(summaryValueStack);
             mainStack.Children.Add(summaryGrid);
 
             var detailsButton = new CustomButton
             {
-                Text = "Show Details",
+                Text = "Apply",
                 TextColor = new Color(0.0941176488995552, 0.4470588266849518, 0.9607843160629272, 1.0),
                 BackgroundColor = Color.White,
                 BorderWidth = 0.5,
@@ -101,7 +101,7 @@ namespace DistanceMobile.Views
                 Margin = new Thickness(10),
                 HeightRequest = 35
             };
-            detailsButton.Clicked += nr;
+            detailsButton.Clicked += OnApplyClicked;
             mainStack.Children.Add(detailsButton);
 
             rootGrid.Children.Add(mainStack);
@@ -119,7 +119,7 @@ namespace DistanceMobile.Views
             {
                 converter.Revert = true;
             }
-            return new Binding("SelectedEstimatonAnalyzer", converter: converter);
+            return new Binding("EstimationAnalyzerType", converter: converter);
         }
 
         private static Label CreateAnalyzerCaption(string text, EstimatonAnalyzerType type)

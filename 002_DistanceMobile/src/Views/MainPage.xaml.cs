@@ -1,6 +1,5 @@
 using DistanceMobile.ViewModels;
 using DistanceMobileCore.Consts;
-using DistanceMobileCore.Models;
 using DistanceMobileCore;
 using System;
 using System.Diagnostics;

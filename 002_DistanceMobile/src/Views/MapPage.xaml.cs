@@ -44,8 +44,8 @@ namespace DistanceMobile.Views
             MinZoomLevel = 1;
             MaxZoomLevel = 6;
 
-            DrawArea(AreaManager.AreaType.Korea);
-            DrawArea(AreaManager.AreaType.Japan);
+            DrawArea(AreaManager.AreaType.SECA);
+            DrawArea(AreaManager.AreaType.PIRATE);
 
             GoogleMap.UiSettings.ZoomControlsEnabled = false;
             GoogleMap.UiSettings.RotateGesturesEnabled = false;
@@ -287,7 +287,7 @@ namespace DistanceMobile.Views
 
             // SeaDays is stored in days. Hour display multiplies by 24, e.g. 1.50 days shows as
             // 36.00 hours.
-            if (MapViewModel.Setting.TimeUnitType == TimeUnitType.Day)
+            if (MapViewModel.Setting.TimeUnitType == TimeUnitType.Days)
                 LabelSeaDays.Text = "총 기간 : " + TotalValueToString(total.SeaDays) + @" 일";
             else
                 LabelSeaDays.Text = "총 기간 : " + TotalValueToString(total.SeaDays * 24) + @" 시간";
@@ -318,7 +318,7 @@ namespace DistanceMobile.Views
             {
                 // Route-marker taps are marked handled so the default info window does not open,
                 // and the action sheet appears instead.
-                if ((MarkerManager.MarkerType)e.Pin.Tag == MarkerManager.MarkerType.Distance)
+                if ((MarkerManager.MarkerType)e.Pin.Tag == MarkerManager.MarkerType.ROUTING_POINT)
                 {
                     e.Handled = true;
                     ShowPortInfo(e.Pin.Label, (DistanceData)e.Pin.GetValue(MarkerManager.DistanceDataBindableProperty));
@@ -328,7 +328,7 @@ namespace DistanceMobile.Views
             // Storm pins are handled as well, so a tap on them does nothing.
             if (e.Pin?.Tag != null)
             {
-                if ((MarkerManager.MarkerType)e.Pin.Tag == MarkerManager.MarkerType.Typhoon)
+                if ((MarkerManager.MarkerType)e.Pin.Tag == MarkerManager.MarkerType.TYPHOON)
                 {
                     e.Handled = true;
                 }
@@ -340,11 +340,11 @@ namespace DistanceMobile.Views
 
             if (e.Pin?.Tag != null)
             {
-                if ((MarkerManager.MarkerType)e.Pin.Tag == MarkerManager.MarkerType.Port)
+                if ((MarkerManager.MarkerType)e.Pin.Tag == MarkerManager.MarkerType.PORT)
                 {
                     await _model.ShowPortInfo(e.Pin.Label);
                 }
-                else if ((MarkerManager.MarkerType)e.Pin.Tag == MarkerManager.MarkerType.Distance)
+                else if ((MarkerManager.MarkerType)e.Pin.Tag == MarkerManager.MarkerType.ROUTING_POINT)
                 {
                     ShowPortInfo(e.Pin.Label, (DistanceData)e.Pin.GetValue(MarkerManager.DistanceDataBindableProperty));
                 }

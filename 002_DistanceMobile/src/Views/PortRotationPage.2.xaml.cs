@@ -1,17 +1,9 @@
 using DevExpress.XamarinForms.Editors;
 using DevExpress.XamarinForms.Popup;
-using DistanceMobile.Common;
-using DistanceMobile.Data;
-using DistanceMobile.Effects;
 using DistanceMobile.Extension;
-using DistanceMobile.Manager;
-using DistanceMobile.Resources.strings;
 using DistanceMobile.ViewModels;
-using DistanceMobile.Views.Add.Port;
 using DistanceMobileCore.Consts;
-using DistanceMobileCore.Cutils;
 using DistanceMobileCore.Types;
-using DistanceMobileCore.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -20,14 +12,14 @@ namespace DistanceMobile.Views
     public partial class PortRotationPage : ContentPage
     {
         /// <summary>
-        /// Toggles the sheet named wt: closes it when it is open, otherwise opens it.
+        /// Toggles the sheet named menuSheet: closes it when it is open, otherwise opens it.
         /// </summary>
         private async void OnLocaSelectorBtnClicked()
         {
-            if (wt.IsOpen)
-                await wt.CloseSheet();
+            if (menuSheet.IsOpen)
+                await menuSheet.CloseSheet();
             else
-                await wt.OpenSheet();
+                await menuSheet.OpenSheet();
         }
         private async void OnPortQueueBtnClicked(object p)
         {
@@ -56,14 +48,14 @@ namespace DistanceMobile.Views
             var item = _PortItem(p);
             // The dialog shows idle time in the user's unit, but IdleDays is always stored in
             // days; in hour mode 1.5 days shows as 36.
-            double days = _viewModel.Setting.TimeUnitType == TimeUnitType.day ? item.IdleDays : item.IdleDays * 24;
+            double days = _viewModel.Setting.TimeUnitType == TimeUnitType.Days ? item.IdleDays : item.IdleDays * 24;
             // The hour limit 2376 is 99 days times 24, so both units share the same 99-day cap.
-            var edit_text = await _DisplayEdit(Constants.IDEL_DAYS, days, 0, _viewModel.Setting.TimeUnitType == TimeUnitType.day ? 99 : 2376, null);
+            var edit_text = await _DisplayEdit(Constants.IDEL_DAYS, days, 0, _viewModel.Setting.TimeUnitType == TimeUnitType.Days ? 99 : 2376, null);
 
 
             if (double.TryParse(edit_text, out double value))
             {
-                if (_viewModel.Setting.TimeUnitType == TimeUnitType.hour)
+                if (_viewModel.Setting.TimeUnitType == TimeUnitType.Hours)
                 {
                     // Hour input is converted back to days before storing, e.g. 36 hours becomes
                     // 1.5 days.
@@ -82,9 +74,9 @@ namespace DistanceMobile.Views
             if (double.TryParse(edit_text, out double value))
             {
                 value = value.LimitMaxValue(99) / 100;
-                // When the wx check box is set, the value goes to every port through the view
+                // When the popupCheckEdit check box is set, the value goes to every port through the view
                 // model instead of only this item.
-                if (wx.IsChecked == true)
+                if (popupCheckEdit.IsChecked == true)
                 {
                     _viewModel.ChangeAllWeatherFactor(value);
                 }
@@ -102,13 +94,13 @@ namespace DistanceMobile.Views
         private async void OnPortWorkingBtnClicked(object p)
         {
             var item = _PortItem(p);
-            double days = _viewModel.Setting.TimeUnitType == TimeUnitType.day ? item.WorkDays : item.WorkDays * 24;
+            double days = _viewModel.Setting.TimeUnitType == TimeUnitType.Days ? item.WorkDays : item.WorkDays * 24;
             // Same day/hour handling as idle time: the hour limit 2376 equals 99 days, and
             // WorkDays stays in days.
-            var edit_text = await _DisplayEdit(Constants.WORKING_DAY, days, 0, _viewModel.Setting.TimeUnitType == TimeUnitType.day ? 99 : 2376, null);
+            var edit_text = await _DisplayEdit(Constants.WORKING_DAY, days, 0, _viewModel.Setting.TimeUnitType == TimeUnitType.Days ? 99 : 2376, null);
             if (double.TryParse(edit_text, out double value))
             {
-                if (_viewModel.Setting.TimeUnitType == TimeUnitType.hour)
+                if (_viewModel.Setting.TimeUnitType == TimeUnitType.Hours)
                 {
                     value = value / 24;
                 }

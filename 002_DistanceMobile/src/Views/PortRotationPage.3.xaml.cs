@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DistanceMobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PortRotationPage : ContentPage
     {
         /// <summary>
@@ -15,32 +14,32 @@ namespace DistanceMobile.Views
         /// </summary>
         private async void AddPort()
         {
-            if (bsr.Items.Count >= 20)
+            if (_viewModel.Items.Count >= 20)
             {
-                await DisplayAlert("", Consts.Messages.Get(gw.boy(8736)), gw.boy(8754));
+                await DisplayAlert("", DistanceMobileCore.Consts.Messages.Get(gw.boy(8736)), gw.boy(8754));
                 return;
             }
-            bsr.AddItemCommand.Execute(null);
+            _viewModel.AddItemCommand.Execute(null);
         }
 
         public async Task<string> InitNumericInput(string title, double min = 0d, double max = 20000d, double val = 0,
             string label = null, bool hideCheckBox = true)
         {
-            wv.Text = title;
+            popupTitleLabel.Text = title;
 
-            ww.MinValue = (decimal) min;
-            ww.MaxValue = (decimal) max;
-            ww.Value = (decimal) val;
+            popupValueEdit.MinValue = (decimal) min;
+            popupValueEdit.MaxValue = (decimal) max;
+            popupValueEdit.Value = (decimal) val;
 
             // The checkbox is shown unchecked only when a label is given.
             if (!string.IsNullOrEmpty(label))
             {
-                wx.IsChecked = false;
-                wx.IsVisible = true;
-                wx.Label = label;
+                popupCheckEdit.IsChecked = false;
+                popupCheckEdit.IsVisible = true;
+                popupCheckEdit.Label = label;
             }
 
-            wu.IsOpen = true;
+            popup.IsOpen = true;
 
             // On Android the editor is unfocused and refocused on the main thread after a short
             // delay.
@@ -50,12 +49,12 @@ namespace DistanceMobile.Views
             }
             else
             {
-                ww.Focus();
+                popupValueEdit.Focus();
             }
 
-            // Polls every 100 ms until the sheet closes, so the caller receives the value only
-            // after the sheet has been dismissed.
-            while (wu.IsOpen)
+            // Polls every 100 ms until the popup closes, so the caller receives the value only
+            // after the popup has been dismissed.
+            while (popup.IsOpen)
             {
                 await Task.Delay(100);
             }
@@ -64,25 +63,25 @@ namespace DistanceMobile.Views
             {
                 // Returns null unless _getInput was set before closing. The finally block then
                 // hides the checkbox and clears the flag so the next call starts fresh.
-                return _getInput ? ww.Value?.ToString() : null;
+                return _getInput ? popupValueEdit.Value?.ToString() : null;
             }
             finally
             {
-                wx.IsVisible = false;
+                popupCheckEdit.IsVisible = false;
                 _getInput = false;
             }
         }
 
         private async Task RefocusEditor()
         {
-            ww.Unfocus();
+            popupValueEdit.Unfocus();
             await Task.Delay(10);
-            ww.Focus();
+            popupValueEdit.Focus();
         }
 
         private async Task CloseSheet()
         {
-            await wt.CloseSheet();
+            await menuSheet.CloseSheet();
         }
     }
 }

@@ -1,17 +1,12 @@
-using B.DistanceMobileCore.Models.Port.rotation;
-using B.DistanceMobileCore.Models.vesselinfo;
-using B.DistanceMobileCore.Proc.port;
-using B.DistanceMobileCore.Utility;
+using DistanceMobile.ViewModels;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-using DataFormat = B.DistanceMobileCore.Models.Port.rotation.DataFormat;
 
 namespace DistanceMobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PortRotationPage : ContentPage
     {
         #region event handlers
@@ -27,6 +22,7 @@ namespace DistanceMobile.Views
             // Must run first in the constructor; named elements from the XAML stay null until it
             // completes.
             InitializeComponent();
+            BindingContext = _viewModel = new PortRotationViewModel();
         }
 
         #endregion

@@ -1,5 +1,4 @@
 using DevExpress.XamarinForms.Editors;
-using DevExpress.XamarinForms.Grid;
 using DistanceMobile.ViewModels;
 using DistanceMobileCore.Types;
 using Xamarin.Forms;
@@ -7,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DistanceMobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PortRotationPage : ContentPage
     {
     }

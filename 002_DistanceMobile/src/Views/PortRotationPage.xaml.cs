@@ -1,9 +1,13 @@
+using System;
 using System.Globalization;
+using System.Threading.Tasks;
 using DevExpress.XamarinForms.CollectionView;
 using DevExpress.XamarinForms.Editors;
 using DevExpress.XamarinForms.Popup;
 using DistanceMobile.Controls;
+using DistanceMobile.ViewModels;
 using DistanceMobileCore;
+using DistanceMobileCore.Types;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
@@ -18,320 +22,144 @@ namespace DistanceMobile.Views
 		#endregion
 
 		#region private variables
+		private readonly PortRotationViewModel _viewModel;
+		private bool _getInput;
 		#endregion
 
 		#region constructors
-		public PortRotationPage()
-		{
-			InitializeComponent();
-		}
 		#endregion
 
 		#region xml events
+
+		/// <summary>
+		/// Reloads whenever the list shows again, for example after a port was added or edited on
+		/// the port picker.
+		/// </summary>
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
+			LoadData(true);
+		}
+
+		/// <summary>
+		/// The title-bar button toggles the menu sheet.
+		/// </summary>
+		private void BackImageButton_Clicked(object sender, EventArgs e)
+		{
+			OnLocaSelectorBtnClicked();
+		}
+
+		private void ButtonAddPort_Clicked(object sender, EventArgs e)
+		{
+			AddPort();
+		}
+
+		/// <summary>
+		/// The second list button asks the server for the rotation's distances.
+		/// </summary>
+		private void ButtonSortList_Clicked(object sender, EventArgs e)
+		{
+			_viewModel.GetDistance();
+		}
+
+		private void MenuSheet_DataLoaded(object sender, EventArgs e)
+		{
+			LoadData(true);
+		}
+
+		private void ButtonPopupOk_Clicked(object sender, EventArgs e)
+		{
+			_getInput = true;
+			popup.IsOpen = false;
+		}
+
+		private void ButtonPopupCancel_Clicked(object sender, EventArgs e)
+		{
+			_getInput = false;
+			popup.IsOpen = false;
+		}
+
+		private void DragItem(object sender, DragItemEventArgs e)
+		{
+			_viewModel.DragItem = e.DragItem as PortRotationItem;
+		}
+
+		private void CompleteItemDragDrop(object sender, CompleteItemDragDropEventArgs e)
+		{
+			_viewModel.DragDropItem(e.ItemHandle);
+		}
+
+		/// <summary>
+		/// The first port's date sets the start of the voyage; later arrivals are calculated.
+		/// </summary>
+		private void OnItemDateTimeChanged(object sender, EventArgs e)
+		{
+			if (sender is DateTimePicker picker && picker.BindingContext is PortRotationItem item
+				&& _viewModel.Items.IndexOf(item) == 0 && item.Arrival != picker.DateTime)
+			{
+				_viewModel.ChangeArrivalTime(picker.DateTime);
+			}
+		}
+
+		/// <summary>
+		/// Every button of a row comes here; its AutomationId says which action it is, and its
+		/// BindingContext is the row's item.
+		/// </summary>
+		private void OnItemButtonClicked(object sender, EventArgs e)
+		{
+			var button = (View)sender;
+			var item = button.BindingContext;
+			switch (button.AutomationId)
+			{
+				case "portButton": OnPortQueueBtnClicked(item); break;
+				case "deleteButton": OnDeleteBtnClicked(_PortItem(item)); break;
+				case "chargeButton": OnPortChargeBtnClicked(item); break;
+				case "idleButton": OnPortTimeBtnClicked(item); break;
+				case "workingButton": OnPortWorkingBtnClicked(item); break;
+				case "weatherButton": OnPortWeatherBtnClicked(item); break;
+				case "speedButton": OnPortSpeedBtnClicked(item); break;
+				case "typeButton":
+					var rotationItem = _PortItem(item);
+					_viewModel.ChangePortRoatationType(rotationItem.Type == PortRotationType.Laden ? PortRotationType.Ballast : PortRotationType.Laden, rotationItem);
+					break;
+			}
+		}
 
 		#endregion
 
 		#region private functions
 
-		/// <summary>
-		/// Platforms other than Android and iOS get default(T): zero for numbers, a zero Thickness,
-		/// null for references.
-		/// </summary>
-		private static T OnPlatformValue<T>(T android, T iOS)
+		private static PortRotationItem _PortItem(object p)
 		{
-			switch (Device.RuntimePlatform)
-			{
-				case Device.Android:
-					return android;
-				case Device.iOS:
-					return iOS;
-				default:
-					return default(T);
-			}
+			return (PortRotationItem)p;
 		}
 
 		/// <summary>
-		/// Builds the whole page in code; the fields, handlers and template loaders it wires up
-		/// live in the other part of this partial class.
+		/// Edits one value in the popup. A format rounds the value shown; the weather edit (the
+		/// only one with a format) also offers the box that applies the value to every port.
 		/// </summary>
-		private void InitializeComponent()
+		private Task<string> _DisplayEdit(string title, double value, double min, double max, string format)
 		{
-			SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
-			BackgroundColor = (Color)Application.Current.Resources[StringPool.Get(9455)];
-
-			// Title bar
-			var titleGrid = new Grid();
-			titleGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString(StringPool.Get(8588)) });
-			titleGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString(StringPool.Get(8594)) });
-
-			var titleLabel = new Label
+			if (format != null)
 			{
-				TextColor = Color.Black,
-				VerticalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString(StringPool.Get(8601)),
-				HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString(StringPool.Get(8672)),
-				FontSize = ((IMarkupExtension<double>)new OnDensityExtension { Default = 20d, LOW = 10d, HIGH = 15d }).ProvideValue(null),
-				FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString(StringPool.Get(8682))
-			};
-			titleLabel.SetBinding(Label.TextProperty, StringPool.Get(8599));
-			titleGrid.Children.Add(titleLabel);
-
-			var titleButtonsLayout = new StackLayout
-			{
-				HorizontalOptions = LayoutOptions.End,
-				VerticalOptions = LayoutOptions.Center,
-				Orientation = StackOrientation.Horizontal,
-				Spacing = 0d
-			};
-			Grid.SetColumn(titleButtonsLayout, 1);
-
-			var backImageButton = new ImageButton
-			{
-				Source = (ImageSource)new ImageSourceConverter().ConvertFromInvariantString(StringPool.Get(8687)),
-				BackgroundColor = Color.White,
-				Padding = OnPlatformValue(new Thickness(7d, 0d), new Thickness(5d, 0d, 0d, 0d))
-			};
-			backImageButton.Clicked += BackImageButton_Clicked;
-			titleButtonsLayout.Children.Add(backImageButton);
-			titleGrid.Children.Add(titleButtonsLayout);
-
-			NavigationPage.SetTitleView(this, titleGrid);
-
-			// Page content
-			var rootGrid = new Grid();
-			var contentGrid = new Grid();
-			var listGrid = new Grid { Margin = new Thickness(0d, 0d, 0d, 50d) };
-
-			collectionView = new DXCollectionView
-			{
-				IsPullToRefreshEnabled = false,
-				SelectionMode = Xamarin.Forms.SelectionMode.None,
-				AllowDragDropItems = true,
-				AllowGroupCollapse = false,
-				GroupDescription = new GroupDescription()
-			};
-			collectionView.SetBinding(DXCollectionView.ItemsSourceProperty, StringPool.Get(8695));
-			collectionView.CompleteItemDragDrop += CompleteItemDragDrop;
-			collectionView.DragItem += DragItem;
-
-			var groupHeaderTemplate = new DataTemplate();
-			var groupHeaderTemplateLoader = new GroupHeaderTemplateLoader
-			{
-				ParentObjects = new object[] { groupHeaderTemplate, collectionView, listGrid, contentGrid, rootGrid, this },
-				Page = this
-			};
-			((IDataTemplate)groupHeaderTemplate).LoadTemplate = groupHeaderTemplateLoader.LoadTemplate;
-			collectionView.GroupHeaderTemplate = groupHeaderTemplate;
-
-			var itemTemplate = new DataTemplate();
-			var itemTemplateLoader = new ItemTemplateLoader
-			{
-				ParentObjects = new object[] { itemTemplate, collectionView, listGrid, contentGrid, rootGrid, this },
-				Page = this
-			};
-			((IDataTemplate)itemTemplate).LoadTemplate = itemTemplateLoader.LoadTemplate;
-			collectionView.ItemTemplate = itemTemplate;
-
-			listGrid.Children.Add(collectionView);
-
-			var emptyListLayout = new CustomStackLayout
-			{
-				HorizontalOptions = LayoutOptions.Center,
-				VerticalOptions = LayoutOptions.Center,
-				Spacing = 5d,
-				BackgroundColor = Color.White
-			};
-			emptyListLayout.SetBinding(VisualElement.IsVisibleProperty, StringPool.Get(8697));
-			emptyListLayout.Clicked += ButtonAddPort_Clicked;
-			emptyListLayout.Children.Add(new Image
-			{
-				BackgroundColor = Color.Transparent,
-				Source = (ImageSource)new ImageSourceConverter().ConvertFromInvariantString(StringPool.Get(8641)),
-				WidthRequest = 180d,
-				HeightRequest = 180d
-			});
-			emptyListLayout.Children.Add(new Label
-			{
-				Text = StringPool.Get(8653),
-				HorizontalOptions = LayoutOptions.Center,
-				Margin = new Thickness(0d, 5d, 0d, 0d),
-				TextColor = Color.DarkGray
-			});
-			emptyListLayout.Children.Add(new Label
-			{
-				Text = StringPool.Get(8242),
-				HorizontalOptions = LayoutOptions.Center,
-				TextColor = Color.DarkGray
-			});
-			listGrid.Children.Add(emptyListLayout);
-			contentGrid.Children.Add(listGrid);
-
-			var buttonsGrid = new Grid
-			{
-				Padding = new Thickness(10d),
-				VerticalOptions = LayoutOptions.End
-			};
-			buttonsGrid.RowDefinitions.Add(new RowDefinition { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString(StringPool.Get(8211)) });
-
-			var sortListButton = new CustomButton
-			{
-				Text = StringPool.Get(8214),
-				TextColor = Color.FromHex("#2779F5"),
-				BackgroundColor = Color.Transparent,
-				BorderColor = Color.FromHex("#4B96F7"),
-				BorderWidth = 0.5,
-				Padding = new Thickness(0d),
-				CornerRadius = 0
-			};
-			sortListButton.Clicked += ButtonSortList_Clicked;
-			buttonsGrid.Children.Add(sortListButton);
-
-			var addPortButton = new CustomButton
-			{
-				Text = StringPool.Get(8291),
-				TextColor = Color.FromHex("#2779F5"),
-				BackgroundColor = Color.Transparent,
-				BorderWidth = 0.5,
-				BorderColor = Color.FromHex("#4B96F7"),
-				Padding = new Thickness(0d),
-				CornerRadius = 0
-			};
-			addPortButton.Clicked += ButtonAddPort_Clicked;
-			Grid.SetColumn(addPortButton, 1);
-			buttonsGrid.Children.Add(addPortButton);
-
-			contentGrid.Children.Add(buttonsGrid);
-			rootGrid.Children.Add(contentGrid);
-
-			// Busy overlay
-			var busyOverlay = new Grid
-			{
-				BackgroundColor = Color.Gray,
-				Opacity = 0.7
-			};
-			busyOverlay.SetBinding(VisualElement.IsVisibleProperty, StringPool.Get(8295));
-			rootGrid.Children.Add(busyOverlay);
-
-			var busyLayout = new StackLayout
-			{
-				VerticalOptions = LayoutOptions.Center,
-				HorizontalOptions = LayoutOptions.Center,
-				Opacity = 1d
-			};
-			busyLayout.SetBinding(VisualElement.IsVisibleProperty, StringPool.Get(8295));
-			busyLayout.Children.Add(new ActivityIndicator
-			{
-				Color = Color.FromHex("#2779F5"),
-				IsRunning = true
-			});
-			busyLayout.Children.Add(new Label
-			{
-				Text = StringPool.Get(8302),
-				TextColor = Color.White
-			});
-			rootGrid.Children.Add(busyLayout);
-
-			// Menu sheet
-			menuSheet = new MenuSheetControl();
-			menuSheet.DataLoaded += MenuSheet_DataLoaded;
-			menuSheet.SetValue(MenuSheetControl.SheetHeightProperty, OnPlatformValue(275d, 300d));
-			rootGrid.Children.Add(menuSheet);
-
-			// Value popup
-			popup = new DXPopup
-			{
-				AllowAnimation = false,
-				AllowScrim = false
-			};
-
-			var popupLayout = new StackLayout
-			{
-				Margin = new Thickness(10d),
-				Spacing = 10d,
-				WidthRequest = OnPlatformValue(230d, 260d)
-			};
-
-			popupTitleLabel = new Label
-			{
-				Text = "",
-				FontSize = (double)new FontSizeConverter().ConvertFromInvariantString(StringPool.Get(8314)),
-				FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString(StringPool.Get(8682)),
-				TextColor = Color.Black,
-				Margin = new Thickness(5d)
-			};
-			popupLayout.Children.Add(popupTitleLabel);
-
-			decimal minValue;
-			decimal.TryParse(StringPool.Get(8278), NumberStyles.Number, CultureInfo.InvariantCulture, out minValue);
-			decimal maxValue;
-			decimal.TryParse(StringPool.Get(8276), NumberStyles.Number, CultureInfo.InvariantCulture, out maxValue);
-
-			popupValueEdit = new NumericEdit
-			{
-				ReturnType = ReturnType.Done,
-				MinValue = minValue,
-				MaxValue = maxValue,
-				SelectValueOnFocus = true,
-				AllowLooping = false,
-				AllowNullValue = true,
-				HeightRequest = 35d,
-				MaxDecimalDigitCount = 2
-			};
-			popupValueEdit.Completed += ButtonPopupOk_Clicked;
-			popupLayout.Children.Add(popupValueEdit);
-
-			popupCheckEdit = new CheckEdit
-			{
-				IsVisible = (bool)new VisualElement.VisibilityConverter().ConvertFromInvariantString(StringPool.Get(8280)),
-				Label = StringPool.Get(8354),
-				LabelFontSize = (double)new FontSizeConverter().ConvertFromInvariantString(StringPool.Get(8362))
-			};
-			popupLayout.Children.Add(popupCheckEdit);
-
-			var popupButtonsLayout = new StackLayout
-			{
-				Orientation = StackOrientation.Horizontal,
-				HorizontalOptions = LayoutOptions.End,
-				Spacing = 1d
-			};
-
-			var popupCancelButton = new CustomButton
-			{
-				Text = StringPool.Get(8365),
-				HorizontalOptions = LayoutOptions.End,
-				TextColor = Color.DarkBlue,
-				BackgroundColor = Color.Transparent,
-				WidthRequest = 60d,
-				HeightRequest = 30d,
-				Padding = new Thickness(0d),
-				Margin = OnPlatformValue(new Thickness(5d), new Thickness(5d, 5d, 5d, 20d))
-			};
-			popupCancelButton.Clicked += ButtonPopupCancel_Clicked;
-			popupButtonsLayout.Children.Add(popupCancelButton);
-
-			var popupOkButton = new CustomButton
-			{
-				Text = StringPool.Get(8372),
-				HorizontalOptions = LayoutOptions.End,
-				TextColor = Color.DarkBlue,
-				BackgroundColor = Color.Transparent,
-				WidthRequest = 60d,
-				HeightRequest = 30d,
-				Padding = new Thickness(0d),
-				Margin = OnPlatformValue(new Thickness(5d), new Thickness(5d, 5d, 5d, 20d))
-			};
-			popupOkButton.Clicked += ButtonPopupOk_Clicked;
-			popupButtonsLayout.Children.Add(popupOkButton);
-
-			popupLayout.Children.Add(popupButtonsLayout);
-			popup.Content = popupLayout;
-			rootGrid.Children.Add(popup);
-
-			Content = rootGrid;
+				value = double.Parse(value.ToString(format, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+				popupCheckEdit.IsChecked = false;
+				popupCheckEdit.IsVisible = true;
+			}
+			return InitNumericInput(title, min, max, value);
 		}
 
 		#endregion
 
 		#region public functions
+
+		/// <summary>
+		/// Shows the rotation again; without force it reloads only when the data changed.
+		/// </summary>
+		public void LoadData(bool force = false)
+		{
+			_viewModel.LoadData(force);
+		}
 
 		#endregion
 

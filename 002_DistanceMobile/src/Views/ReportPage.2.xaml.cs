@@ -13,9 +13,12 @@ namespace DistanceMobile.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ReportPage : ContentPage
     {
+        private ReportViewModel ViewModel => BindingContext as ReportViewModel;
+
         public ReportPage()
         {
             InitializeComponent();
+            BindingContext = new ReportViewModel();
         }
         
         /// <summary>

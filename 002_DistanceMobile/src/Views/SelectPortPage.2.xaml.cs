@@ -14,7 +14,7 @@ namespace DistanceMobile.Views
 
             try
             {
-                await air.CheckPortRps();
+                await viewModel.CheckPortRps();
             }
             catch
             {
@@ -31,61 +31,52 @@ namespace DistanceMobile.Views
                     .DisplayAlert("MessageConfirm",
                     DistanceMobileCore.Consts.Messages.Get("SAVE_RPS"), "Yes");
 
-                await air.GoBackAsync();
+                await viewModel.GoBackAsync();
             }
 
-            aji(ais.Text);
+            PortHistoryList(PortTextEdit.Text);
         }
 
-        async void RefocusSearchEdit()
+        async void FindPort()
         {
-            ais.Unfocus();
+            PortTextEdit.Unfocus();
 
             // The 250 ms pause lets the unfocus complete before focus is requested again, so the
             // field gets a fresh focus.
             await Task.Delay(250);
 
-            ais.Focus();
+            PortTextEdit.Focus();
         }
 
-        async void RefocusSecondSearchEdit()
+        async void FindWaterBody()
         {
-            aiv.Unfocus();
+            CountryTextEdit.Unfocus();
 
             await Task.Delay(250);
 
-            aiv.Focus();
+            CountryTextEdit.Focus();
         }
 
-        async void RefocusLatitudeEdit()
+        async void FindCoordinate()
         {
-            aiz.Unfocus();
+            LatitudeDegreeDMSEdit.Unfocus();
 
             await Task.Delay(250);
 
-            aiz.Focus();
+            LatitudeDegreeDMSEdit.Focus();
         }
 
-        async void RefocusSearchEditIfNotSaved()
+        async void HistoryList()
         {
-            ais.Unfocus();
+            PortTextEdit.Unfocus();
 
             await Task.Delay(250);
 
             // Once saved, focus is not returned and the field stays unfocused.
-            if (!air.IsSaved)
+            if (!viewModel.IsSaved)
             {
-                ais.Focus();
+                PortTextEdit.Focus();
             }
-        }
-
-        async void RestoreLatitudeFocus()
-        {
-            aiz.Unfocus();
-
-            await Task.Delay(250);
-
-            aiz.Focus();
         }
     }
 }

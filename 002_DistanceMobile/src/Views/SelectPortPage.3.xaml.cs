@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DistanceMobile.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SelectPortPage :
 		TabPage
 	{
@@ -17,30 +16,6 @@ namespace DistanceMobile.Views
 		private const string StateGroupName = "MarkStates";
 		private const string MarkedStateName = "Marked";
 		private const string UnmarkedStateName = "Unmarked";
-
-	#region SearchBar focus hack
-		/// <summary>
-		/// Unfocusing, waiting 250 ms and focusing again leaves searchBar focused once more; the
-		/// Focus call raises Focused again, so this handler re-enters on each cycle.
-		/// </summary>
-		private async void SearchBar_Focused(object sender, FocusEventArgs e)
-		{
-			searchBar.Unfocus();
-			await Task.Delay(250);
-			searchBar.Focus();
-		}
-
-		/// <summary>
-		/// Named like a searchBar handler but acts on filterSearchBar; which events it is wired to
-		/// is set in XAML.
-		/// </summary>
-		private async void SearchBar_Unfocused(object sender, FocusEventArgs e)
-		{
-			filterSearchBar.Unfocus();
-			await Task.Delay(250);
-			filterSearchBar.Focus();
-		}
-	#endregion
 
 		private Frame CreateOptionItemView()
 		{

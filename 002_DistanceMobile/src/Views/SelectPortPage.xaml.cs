@@ -79,20 +79,6 @@ namespace DistanceMobile.Views
         }
 
         /// <summary>
-        /// On UWP the text box is focused after a short delay, once the page has appeared.
-        /// </summary>
-        protected override async void OnAppearing()
-        {
-            base.OnAppearing();
-
-            if (Device.RuntimePlatform == DevicePlatforms.UWP)
-            {
-                await Task.Delay(100);
-                TextBoxfocus();
-            }
-        }
-
-        /// <summary>
         /// Filters ports only once the search text has more than two characters. Null, empty or
         /// shorter text falls back to the recent-port history list instead of an empty grid.
         /// </summary>
@@ -100,10 +86,8 @@ namespace DistanceMobile.Views
         {
             if (searchString?.Length > 2)
             {
-                // A port is listed only when its country name contains the search text and the
-                // port also matches it. Country.Contains here is case-sensitive, unlike the
-                // country search below.
-                PortGrid.ItemsSource = viewModel.Ports.Where(t => t.Country.Name.Contains(searchString) && t.IsMatch(searchString)).ToList();
+                // A port is listed when it matches the search text.
+                PortGrid.ItemsSource = viewModel.Ports.Where(t => t.IsMatch(searchString)).ToList();
                 PortGrid.IsVisible = true;
                 PortHistoryListView.IsVisible = false;
                 return;
@@ -166,6 +150,16 @@ namespace DistanceMobile.Views
             }
         }
 
+        void OnPortItemClicked(object sender, EventArgs e)
+        {
+            PortHistoryList_PortTapped(sender, e);
+        }
+
+        async void OnCloseClicked(object sender, EventArgs e)
+        {
+            await viewModel.GoBackAsync();
+        }
+
         void CountryTapped(object sender, EventArgs e)
         {
             StackLayout stk = sender as StackLayout;
@@ -216,21 +210,6 @@ namespace DistanceMobile.Views
         void CountryGrid_OnItemExpanding(object sender, System.ComponentModel.HandledEventArgs e)
         {
             CountryGrid.ItemsSource = null;
-        }
-
-        void AltDistanceEntry_Completed(object sender, EventArgs e)
-        {
-            unit.Focus();
-        }
-
-        void diameter_Completed(object sender, EventArgs e)
-        {
-            heightdraft.Focus();
-        }
-
-        void Draft_Completed(object sender, EventArgs e)
-        {
-            draftunit.Focus();
         }
 
         void CoordinateQ1_CheckChanged(object sender, Xamarin.Forms.CheckedChangedEventArgs e)

@@ -15,24 +15,24 @@ namespace DistanceMobile.Views
     {
         #region DevExpress Popup 控制項以及事件
         /// <summary>
-        /// Dispatches on the item's display Name, so renaming an item's Name breaks its toggle; a
-        /// tap whose Name matches none of these does nothing.
+        /// Dispatches on the item's display Title, so renaming an item's Title breaks its toggle; a
+        /// tap whose Title matches none of these does nothing.
         /// </summary>
         private async void SettingsList_ItemTapped(SettingViewItem settingViewItem, bool? isChecked)
         {
-            if (settingViewItem.Name == "1 / 10 節速")
+            if (settingViewItem.Title == "Typhoon")
             {
                 await ViewModel.ChangeShowTyphoon(isChecked);
             }
-            else if (settingViewItem.Name == "繞檯離開時間")
+            else if (settingViewItem.Title == "Hide bypass option")
             {
                 await ViewModel.ChangeShowBypassOption(isChecked);
             }
-            else if (settingViewItem.Name == "自動登入")
+            else if (settingViewItem.Title == "Auto Sign In")
             {
                 await ViewModel.ChangeAutoSignIn(isChecked);
             }
-            else if (settingViewItem.Name == "打里距離後詢問是否跳轉地圖")
+            else if (settingViewItem.Title == "MoveToMap after GetDistance")
             {
                 await ViewModel.ChangeMoveToMapAfterGetDistance(isChecked);
             }
@@ -47,29 +47,29 @@ namespace DistanceMobile.Views
             PopupListADropDown(TextEditItem.Title).IsOpen = false;
         }
         /// <summary>
-        /// Matches on Title, not Name, so these strings must equal the item titles exactly,
-        /// including their spelling.
+        /// These strings must equal the item titles of SettingViewModel exactly, including their
+        /// spelling.
         /// </summary>
         private async void SettingsList2_ItemTapped(SettingViewItem settingViewItem)
         {
-            if (settingViewItem.Title == "登出")
+            if (settingViewItem.Title == "Sign Out")
             {
                 // SignOut is not awaited, unlike the other actions here.
                 ViewModel.SignOut();
             }
-            else if (settingViewItem.Title == "0514/474P/T7開發者説明")
+            else if (settingViewItem.Title == "User Guide")
             {
                 await ViewModel.ShowUserGuide();
             }
-            else if (settingViewItem.Title == "使用者同意書")
+            else if (settingViewItem.Title == "User Agreement")
             {
                 await ViewModel.ShowUserAgreement();
             }
-            else if (settingViewItem.Title == "隱私權政策")
+            else if (settingViewItem.Title == "Privacy Policy")
             {
                 await ViewModel.ShowPrivacyPolicy();
             }
-            else if (settingViewItem.Title == "Open Source Lisences")
+            else if (settingViewItem.Title == "Open Source Licenses")
             {
                 await ViewModel.ShowOpenSource();
             }

@@ -1,0 +1,7 @@
+// Stand-in for the obfuscator's string accessor `gw.boy(n)`. The app's string table is not in the
+// repository and is not decoded: every id gives string.Empty, so the alert (PortRotationPage.3
+// AddPort) and the share title (ReportPage.2) go out with empty text.
+public static class gw
+{
+    public static string boy(int id) => string.Empty;
+}
