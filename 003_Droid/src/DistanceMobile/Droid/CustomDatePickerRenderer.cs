@@ -6,6 +6,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AW = Android.App;
 
+[assembly: ExportRenderer(typeof(CustomDatePicker), typeof(DistanceMobile.Droid.CustomDatePickerRenderer))]
+
 namespace DistanceMobile.Droid
 {
     public class CustomDatePickerRenderer : DatePickerRenderer

@@ -2,6 +2,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using _WebView = Android.Webkit.WebView;
 
+[assembly: ExportRenderer(typeof(WebView), typeof(DistanceMobile.Droid.CustomWebViewRenderer))]
+
 namespace DistanceMobile.Droid
 {
     public class CustomWebViewRenderer : WebViewRenderer

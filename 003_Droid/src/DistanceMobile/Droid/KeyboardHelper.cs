@@ -2,6 +2,8 @@ using DistanceMobile.Services;
 using Xamarin.Forms;
 using AT = Android.Text;
 
+[assembly: Dependency(typeof(DistanceMobile.Droid.KeyboardHelper))]
+
 namespace DistanceMobile.Droid
 {
     public class KeyboardHelper : IKeyboardHelper

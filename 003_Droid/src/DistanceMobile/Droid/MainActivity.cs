@@ -18,7 +18,7 @@ using XForms = Xamarin.Forms.Forms;
 
 namespace DistanceMobile.Droid
 {
-    [Activity(Label = "DistanceM", Icon = "@mipmap/launcher", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize, LaunchMode = LaunchMode.SingleTop, ScreenOrientation = ScreenOrientation.Portrait)]
+    [Activity(Label = "DistanceM", MainLauncher = true, Icon = "@mipmap/launcher", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize, LaunchMode = LaunchMode.SingleTop, ScreenOrientation = ScreenOrientation.Portrait)]
     public class MainActivity : FormsPlatform
     {
         protected override void OnCreate(Bundle savedInstanceState)
@@ -57,10 +57,11 @@ namespace DistanceMobile.Droid
             };
 
             FormsGoogleMaps.Init(this, savedInstanceState, config);
-            // Runs on the thread pool so OnCreate does not wait on the report server.
-            Task.Run(() => CrashReportManager.StartSendServer());
 
             LoadApplication(new App());
+            // Runs on the thread pool so OnCreate does not wait on the report server. Started after
+            // App has run AppInfo.Init, whose values the sender's user agent is built from.
+            Task.Run(() => CrashReportManager.StartSendServer());
         }
 
         protected override void AttachBaseContext(Context baseContext)
