@@ -13,7 +13,7 @@ namespace Xamarin.Essentials
         static readonly object gate = new object();
 
         static string FilePath =>
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Preferences.json");
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Preferences.json");
 
         static Dictionary<string, string> Load()
         {
