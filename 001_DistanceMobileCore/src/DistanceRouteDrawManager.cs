@@ -67,6 +67,9 @@ namespace DistanceMobileCore
                 distanceMapDraw.Center = waypoints.Count > 0
                     ? new Position(waypoints[0].Latitude, waypoints[0].Longitude)
                     : new Position(0, 0);
+
+                // Every leg's routing points; the map centres on the route once these are set.
+                distanceMapDraw.RoutingPoints = distanceList.SelectMany(distanceData => distanceData.RoutingPointList).ToList();
             }
 
             return distanceMapDraw;

@@ -27,6 +27,7 @@ namespace DistanceMobileCore
             foreach (var rp in data)
             {
                 Port port = new Port();
+                port.Type = PortType.RoutingPoint;
                 port.Name = rp[JsonInfo.PortName].ToString();
                 port.Longitude = double.Parse(rp[JsonInfo.PortLongitude].ToString());
                 port.Latitude = double.Parse(rp[JsonInfo.PortLatitude].ToString());

@@ -215,7 +215,15 @@ namespace DistanceServer
             var legs = new JArray();
             for (var i = 1; i < names.Count; i++)
             {
-                legs.Add(router.Leg(names[i - 1], places[i - 1], names[i], places[i]));
+                var leg = router.Leg(names[i - 1], places[i - 1], names[i], places[i]);
+                // The leg's first waypoint offers the routing points the leg could pass with a
+                // detour of under a fifth of its length; the app lists them on the port's pin.
+                var length = Router.Distance(places[i - 1], places[i]);
+                var offers = routingPoints.Where(rp => !names.Contains((string)rp["portName"], StringComparer.OrdinalIgnoreCase))
+                    .Where(rp => Detour(places[i - 1], ((double)rp["portLatitude"], (double)rp["portLongitude"]), places[i]) < length / 5)
+                    .Select(rp => new JObject { ["NAME"] = rp["portName"] });
+                leg["WAY_POINT"][0]["ROUTING_POINT"] = new JArray(offers);
+                legs.Add(leg);
             }
 
             return new JObject
@@ -226,6 +234,9 @@ namespace DistanceServer
                 ["DISTANCE"] = legs
             };
         }
+
+        private static double Detour((double Lat, double Lon) from, (double Lat, double Lon) via, (double Lat, double Lon) to) =>
+            Router.Distance(from, via) + Router.Distance(via, to) - Router.Distance(from, to);
 
         // Ports and routing points by name, ignoring case.
         private (double Lat, double Lon)? Find(string name)

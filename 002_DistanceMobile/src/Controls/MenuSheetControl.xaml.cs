@@ -113,7 +113,7 @@ namespace DistanceMobile.Controls
                         }
                         else
                         {
-                            viewModel.Save(datalist.IndexOf(result), input);
+                            viewModel.Save(datalist.FindIndex(label => label.Trim() == result), input);
                             dataSaved?.Invoke(this, EventArgs.Empty);
                         }
                     }

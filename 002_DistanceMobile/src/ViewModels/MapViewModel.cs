@@ -108,7 +108,8 @@ namespace DistanceMobile.ViewModels
 
                 // Runs after the main-thread block has finished, so it sees the recomputed result
                 // when a bypass option was picked.
-                DataStore.CalculateGetDistanceData(GetDistanceManager.LastResult.GetDistanceData);
+                // It changes the rows on screen, so it runs on the main thread.
+                await Device.InvokeOnMainThreadAsync(() => DataStore.CalculateGetDistanceData(GetDistanceManager.LastResult.GetDistanceData));
                 IsMapDataChanged = true;
                 IsTotalDataChanged = true;
                 return true;

@@ -45,6 +45,11 @@ namespace DistanceMobile.ViewModels
             DataStore.Estimation = data.Estimation;
             DataStore.Bunker = data.Bunker;
             DataStore.DataName = name;
+            if (data.DistanceResult != null)
+            {
+                // The route drawing is not saved, so it is built again from the saved legs.
+                data.DistanceResult.DistanceRouteData = DistanceRouteDrawManager.DrawDistanceRoute(data.DistanceResult.OriginPorts, data.DistanceResult.GetDistanceData);
+            }
             GetDistanceManager.LastResult = data.DistanceResult;
             MapObjectManager.GetDistanceResult = data.DistanceResult ?? new GetDistanceResult();
             DataStore.Calculate();

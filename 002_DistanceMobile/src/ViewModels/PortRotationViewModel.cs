@@ -156,15 +156,15 @@ namespace DistanceMobile.ViewModels
                     // A false result ends the run without changing tabs or data, and the finally
                     // block still clears the busy state.
                     if (!await MapViewModel.GetDistanceAndDraw()) return;
-                    var mainPage = Xamarin.Forms.Application.Current.MainPage as MainPage;
-                    if (mainPage == null) return;
-                    // Totals are recalculated from the latest result first; then the SECA flags
-                    // are set on the same result before the map redraws.
-                    DataStore.CalculateGetDistanceData(GetDistanceManager.LastResult.GetDistanceData);
-                    SetIsSecaPort(Items, GetDistanceManager.LastResult.GetDistanceData);
                     await Device.InvokeOnMainThreadAsync(() =>
                     {
+                        // Totals are recalculated from the latest result first; then the SECA flags
+                        // are set on the same result before the map redraws.
+                        DataStore.CalculateGetDistanceData(GetDistanceManager.LastResult.GetDistanceData);
+                        SetIsSecaPort(Items, GetDistanceManager.LastResult.GetDistanceData);
                         MapViewModel.InvokeDrawEvent(this);
+                        var mainPage = Xamarin.Forms.Application.Current.MainPage as MainPage;
+                        if (mainPage == null) return;
                         mainPage.SwitchTab(Setting.IsMoveToMapAfterGetDistance ? MainPageTabType.Map : MainPageTabType.PortRotation);
                     });
                 } 

@@ -64,6 +64,12 @@ namespace DistanceMobile.ViewModels
         //Otherwise the first time the user opens this page, ports are empty.
         public async Task<bool> CheckPortRps()
         {
+            // The country tab searches CountryManager's list, read once from the embedded file.
+            if (CountryManager.Countries.Count == 0)
+            {
+                await CountryManager.GetCountryFromFile();
+            }
+
             // Fills the list from whatever the managers already hold, so the page has data even
             // when no server call follows.
             if (Ports.Any() == false)
@@ -344,6 +350,9 @@ namespace DistanceMobile.ViewModels
 
             //Order most recent first
             var list = PortHistory.Select(e => e.Name).ToList();
+
+            // A port picked again moves to the front instead of taking a second place.
+            list.Remove(port.Name);
 
             //add new item
             list.Insert(0, port.Name);

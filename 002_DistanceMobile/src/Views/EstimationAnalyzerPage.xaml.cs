@@ -62,9 +62,11 @@ namespace DistanceMobile.Views
 
             var editorStack = new StackLayout();
             Grid.SetColumn(editorStack, 1);
-            editorStack.Children.Add(CreateParameterEditor("Estimation.Freight", 999999m, 0m, EstimatonAnalyzerType.Freight));
-            editorStack.Children.Add(CreateParameterEditor("Estimation.Quantity", 999999m, 0m, EstimatonAnalyzerType.Quantity));
-            editorStack.Children.Add(CreateParameterEditor("Estimation.DailyHire", 999999999999m, 0m, EstimatonAnalyzerType.Hire));
+            // The solved figure's hidden editor stays bound, so the limits are wide enough not to
+            // clamp it; Apply checks the ranges and shows the message.
+            editorStack.Children.Add(CreateParameterEditor("Estimation.Freight", 999999999999m, -999999999999m, EstimatonAnalyzerType.Freight));
+            editorStack.Children.Add(CreateParameterEditor("Estimation.Quantity", 999999999999m, -999999999999m, EstimatonAnalyzerType.Quantity));
+            editorStack.Children.Add(CreateParameterEditor("Estimation.DailyHire", 999999999999m, -999999999999m, EstimatonAnalyzerType.Hire));
             editorStack.Children.Add(CreateParameterEditor("Estimation.Profit", 999999999999m, -999999999999m, EstimatonAnalyzerType.Profit));
             selectionGrid.Children.Add(editorStack);
             mainStack.Children.Add(selectionGrid);
@@ -141,6 +143,7 @@ namespace DistanceMobile.Views
         private static NumericEdit CreateParameterEditor(string path, decimal maxValue, decimal minValue, EstimatonAnalyzerType type)
         {
             var editor = new NumericEdit { HeightRequest = 40 };
+            editor.AutomationId = "edit" + type;
             editor.SetValue(EditBase.ReturnTypeProperty, ReturnType.Next);
             editor.SetValue(NumericEdit.DisplayFormatProperty, "0.0");
             editor.SetValue(NumericEdit.SelectValueOnFocusProperty, true);
@@ -181,6 +184,7 @@ namespace DistanceMobile.Views
                 FontSize = 16,
                 Margin = new Thickness(9)
             };
+            label.AutomationId = "solved" + type;
             label.SetBinding(Label.TextProperty, new Binding(path, converter: new NumberFormatConverter()));
             label.SetBinding(VisualElement.IsVisibleProperty, IsAnalyzer(type, false));
             return label;

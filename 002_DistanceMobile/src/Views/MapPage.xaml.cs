@@ -37,7 +37,8 @@ namespace DistanceMobile.Views
             InitializeComponent();
 
             // 최근 업데이트 시간
-            _lastDate = DateTime.Now;
+            // None yet, so the first DrawMap loads the storms.
+            _lastDate = DateTime.MinValue;
 
             // Zoom bounds used by the CameraIdled clamp. The zoom level 4 used for camera moves
             // lies within them.
@@ -306,7 +307,7 @@ namespace DistanceMobile.Views
 
             // The sheet is closed without waiting, so leaving the page is not blocked by its
             // animation.
-            Task.Run(async () =>
+            Device.BeginInvokeOnMainThread(async () =>
              {
                  await MenuSheet.CloseSheet();
              });
@@ -406,8 +407,8 @@ namespace DistanceMobile.Views
                 // When the tapped label is the leg's start or end port, that port is nulled out of
                 // the leg that arrives there and the leg that leaves it, so the rebuild skips it.
                 // Example: legs A→B, B→C, tapping B sets ToPort of leg 0 and FromPort of leg 1 to
-                // null, giving A, C.
-                if (distanceData.FromPort.Equals(pressedPortName, StringComparison.InvariantCultureIgnoreCase) || distanceData.ToPort.Equals(pressedPortName, StringComparison.InvariantCultureIgnoreCase))
+                // null, giving A, C. This is the 항차 삭제 choice; a routing point keeps the port.
+                else if (distanceData.FromPort.Equals(pressedPortName, StringComparison.InvariantCultureIgnoreCase) || distanceData.ToPort.Equals(pressedPortName, StringComparison.InvariantCultureIgnoreCase))
                 {
                     // Only ToPort is searched, so tapping the first port of the voyage finds no
                     // leg, leaves index at -1 and sets FromPort of leg 0 to null.

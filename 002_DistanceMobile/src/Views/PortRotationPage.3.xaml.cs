@@ -16,7 +16,9 @@ namespace DistanceMobile.Views
         {
             if (_viewModel.Items.Count >= 20)
             {
-                await DisplayAlert("", DistanceMobileCore.Consts.Messages.Get(gw.boy(8736)), gw.boy(8754));
+                // The message and button texts are hidden and come out empty; an alert refuses an
+                // empty button (ArgumentNullException), a one-button sheet shows it blank.
+                await DisplayActionSheet(DistanceMobileCore.Consts.Messages.Get(gw.boy(8736)), gw.boy(8754), null);
                 return;
             }
             _viewModel.AddItemCommand.Execute(null);

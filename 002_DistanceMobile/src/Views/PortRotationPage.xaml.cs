@@ -90,14 +90,18 @@ namespace DistanceMobile.Views
 		}
 
 		/// <summary>
-		/// The first port's date sets the start of the voyage; later arrivals are calculated.
+		/// The first port's date sets the start of the voyage; later arrivals are calculated, so a
+		/// date picked on a later port is worked out again from the first. (The picker's binding is
+		/// two-way: the picker sets its own value, which would drop a one-way binding.)
 		/// </summary>
 		private void OnItemDateTimeChanged(object sender, EventArgs e)
 		{
-			if (sender is DateTimePicker picker && picker.BindingContext is PortRotationItem item
-				&& _viewModel.Items.IndexOf(item) == 0 && item.Arrival != picker.DateTime)
+			if (sender is DateTimePicker picker && picker.BindingContext is PortRotationItem item)
 			{
-				_viewModel.ChangeArrivalTime(picker.DateTime);
+				if (_viewModel.Items.IndexOf(item) == 0)
+					_viewModel.ChangeArrivalTime(picker.DateTime);
+				else
+					_viewModel.OnValueChanged();
 			}
 		}
 

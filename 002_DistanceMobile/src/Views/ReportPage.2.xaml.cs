@@ -20,6 +20,16 @@ namespace DistanceMobile.Views
             InitializeComponent();
             BindingContext = new ReportViewModel();
         }
+
+        /// <summary>
+        /// The analyzer's Apply replaces the data store's estimate, so the figures are taken again
+        /// each time the page shows.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            ViewModel.LoadData();
+        }
         
         /// <summary>
         /// Toggles the report sheet, so the same button both opens and closes it depending on the

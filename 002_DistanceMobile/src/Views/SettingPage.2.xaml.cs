@@ -24,7 +24,15 @@ namespace DistanceMobile.Views
         {
             InitializeComponent();
             BindingContext = new SettingViewModel();
-            // Reads the saved settings into the data store when the main page is built.
+        }
+
+        /// <summary>
+        /// Reads the saved settings again each time the page shows, so values saved elsewhere (the
+        /// other settings page, the menu sheet's default speeds) are shown here too.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
             ViewModel.Load();
         }
 
@@ -73,8 +81,9 @@ namespace DistanceMobile.Views
         /// <summary>
         /// The value editor popup of a setting, named in the view after the setting's title:
         /// "Date format" is dateFormatPopup, "Time format" timeFormatPopup, "Currency" currencyPopup,
-        /// "Default speed" defaultSpeedPopup, "ChangeMapType" mapTypePopup, "AntiPiracy"
-        /// antiPiracyPopup and "Allowed Canal" allowedCanalPopup. Other settings have none (null).
+        /// "Default speed" defaultSpeedPopup, "AntiPiracy" antiPiracyPopup and "Allowed Canal"
+        /// allowedCanalPopup. Other settings have none (null); "ChangeMapType" has no stored setting
+        /// behind it, so its row only shows the value it was made with.
         /// </summary>
         private DXPopup PopupListADropDown(string title)
         {
@@ -84,7 +93,6 @@ namespace DistanceMobile.Views
                 case "Time format": return this.FindByName<DXPopup>("timeFormatPopup");
                 case "Currency": return this.FindByName<DXPopup>("currencyPopup");
                 case "Default speed": return this.FindByName<DXPopup>("defaultSpeedPopup");
-                case "ChangeMapType": return this.FindByName<DXPopup>("mapTypePopup");
                 case "AntiPiracy": return this.FindByName<DXPopup>("antiPiracyPopup");
                 case "Allowed Canal": return this.FindByName<DXPopup>("allowedCanalPopup");
                 default: return null;
