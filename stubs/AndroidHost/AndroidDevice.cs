@@ -318,6 +318,8 @@ namespace AndroidHost
                     return picker.Items.ToList();
                 case CollectionView collection:
                     return (collection.ItemsSource as IEnumerable)?.Cast<object>().Select(item => ItemText(collection.ItemTemplate, item)).ToList();
+                case Xamarin.Forms.GoogleMaps.Map map:
+                    return map.Pins.Select(p => "pin " + p.Label).ToList();
             }
             return null;
         }
@@ -421,6 +423,15 @@ namespace AndroidHost
                 if (item != null)
                 {
                     ((IMenuItemController)item).Activate();
+                    return;
+                }
+            }
+            foreach (var map in VisibleElements().OfType<Xamarin.Forms.GoogleMaps.Map>())
+            {
+                var pin = map.Pins.FirstOrDefault(p => string.Equals(p.Label, nameOrText, StringComparison.OrdinalIgnoreCase));
+                if (pin != null)
+                {
+                    map.SendPinClicked(pin);
                     return;
                 }
             }

@@ -3,7 +3,7 @@
 // each line starting with "» ".
 //
 //   show                     the current page: tabs, toolbar, elements (type #name "text"), dialogs
-//   tap <name|text>          tap a button, tab, toolbar item, list row, or anything tappable
+//   tap <name|text>          tap a button, tab, toolbar item, list row, map pin (by label), or anything tappable
 //   type <name|text> <text>  focus an input and type the text in place of its contents
 //   enter <name|text>        press the keyboard's return key in an input
 //   pick <name|text> <n|text>  pick a list row, picker item or tab header (by index or text)
@@ -24,7 +24,7 @@ namespace AndroidHost
     {
         const string Usage = @"commands:
   show                       the current page
-  tap <name|text>            tap a button, tab, toolbar item, list row or tappable element
+  tap <name|text>            tap a button, tab, toolbar item, list row, map pin or tappable element
   type <name|text> <text>    focus an input and type the text
   enter <name|text>          press the return key in an input
   pick <name|text> <n|text>  pick a list row, picker item or tab header
