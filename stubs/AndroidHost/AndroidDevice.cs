@@ -1,9 +1,10 @@
 // The device: stands in for an Android phone with the app installed. It launches the app as Android
 // does (the activity marked MainLauncher = true gets AttachBaseContext, OnCreate and OnResume on the
-// main thread), then acts as screen and finger: it shows the current page, taps, types, picks list
-// items, answers dialogs and presses back. None of the app's logic is here; each action goes through
-// the element's own entry point (Button click, tap gesture, list row tap, entry completed, the
-// DevExpress controls' device entry points, the date dialog the renderer made).
+// main thread), then acts as screen and finger: it shows the current page (with its title view),
+// taps, types, picks list items, selects tabs by index, drags list rows, answers dialogs and presses
+// back. None of the app's logic is here; each action goes through the element's own entry point
+// (Button click, tap gesture, list row tap, entry completed, the DevExpress controls' device entry
+// points, the date and time dialogs). An open DXPopup, like an open dialog, waits for the user.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +27,7 @@ namespace AndroidHost
         static readonly TimeSpan DefaultTimeout = TimeSpan.FromSeconds(20);
         readonly List<string> log = new List<string>();
         readonly List<Action> unsubscribe = new List<Action>();
+        volatile bool popupOpen;
 
         AndroidDevice()
         {
@@ -132,6 +134,10 @@ namespace AndroidHost
             EventHandler<Uri> browser = (s, u) => Report("opened " + u);
             Xamarin.Essentials.Browser.Opened += browser;
             unsubscribe.Add(() => Xamarin.Essentials.Browser.Opened -= browser);
+            // After each piece of main-thread work: is a popup open on screen (waiting for the user)?
+            Action popups = () => popupOpen = VisibleElements().OfType<DevExpress.XamarinForms.Popup.DXPopup>().Any(p => p.IsOpen);
+            MainThread.AfterWork += popups;
+            unsubscribe.Add(() => MainThread.AfterWork -= popups);
         }
 
         void Report(string line)
@@ -148,8 +154,8 @@ namespace AndroidHost
             unsubscribe.Clear();
         }
 
-        /// <summary>Waits until the app has done what it can without the user.</summary>
-        public bool WaitIdle(TimeSpan? timeout = null) => MainThread.WaitIdle(timeout ?? DefaultTimeout, () => Dialogs.Count > 0);
+        /// <summary>Waits until the app has done what it can without the user (an open dialog or popup awaits the user).</summary>
+        public bool WaitIdle(TimeSpan? timeout = null) => MainThread.WaitIdle(timeout ?? DefaultTimeout, () => Dialogs.Count > 0 || popupOpen);
 
         /// <summary>Waits until the condition (checked on the main thread) holds.</summary>
         public bool WaitFor(Func<bool> condition, TimeSpan? timeout = null)
@@ -185,11 +191,10 @@ namespace AndroidHost
             foreach (var container in Screen.ShownPages)
             {
                 if (container is TabbedPage tabs)
-                    text.AppendLine("tabs: " + string.Join(" ", tabs.Children.Select(c => c == tabs.CurrentPage ? "*[" + c.Title + "]" : "[" + c.Title + "]")));
+                    text.AppendLine("tabs: " + string.Join(" ", tabs.Children.Select((c, i) => (c == tabs.CurrentPage ? "*[" : "[") + (i + " " + c.Title).Trim() + "]")));
                 if (container.ToolbarItems.Count > 0)
                     text.AppendLine("toolbar: " + string.Join(" ", container.ToolbarItems.Select(t => "[" + t.Text + "]")));
             }
-            text.AppendLine($"== {page.GetType().Name} \"{page.Title}\" ==");
             var names = Names(page);
             void Walk(Element element, int depth)
             {
@@ -204,6 +209,13 @@ namespace AndroidHost
                 foreach (var child in ((IElementController)element).LogicalChildren)
                     Walk(child, depth);
             }
+            var titleView = TitleViewOf(page);
+            if (titleView != null)
+            {
+                text.AppendLine("title view:");
+                Walk(titleView, 1);
+            }
+            text.AppendLine($"== {page.GetType().Name} \"{page.Title}\" ==");
             if (page is ContentPage content && content.Content != null)
                 Walk(content.Content, 1);
             else
@@ -216,12 +228,19 @@ namespace AndroidHost
             return text.ToString().TrimEnd();
         });
 
+        /// <summary>The page's NavigationPage.TitleView, when a navigation bar shows it.</summary>
+        static View TitleViewOf(Page page) =>
+            page.Parent is NavigationPage && NavigationPage.GetHasNavigationBar(page) ? NavigationPage.GetTitleView(page) : null;
+
         /// <summary>Field names of elements, from the page and the app's own controls on it (x:Name fields).</summary>
         static Dictionary<Element, string> Names(Page page)
         {
             var names = new Dictionary<Element, string>();
             var core = typeof(Element).Assembly;
-            foreach (var owner in new Element[] { page }.Concat(((IElementController)page).Descendants()))
+            var owners = new Element[] { page }.Concat(((IElementController)page).Descendants());
+            if (TitleViewOf(page) is View titleView)
+                owners = owners.Concat(new Element[] { titleView }).Concat(((IElementController)titleView).Descendants());
+            foreach (var owner in owners)
             {
                 for (var type = owner.GetType(); type != null && type.Assembly != core; type = type.BaseType)
                 {
@@ -252,8 +271,8 @@ namespace AndroidHost
             var name = NameOf(element, names);
             var text = TextOf(element);
             var tappable = element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
-            var interesting = name != null || text != null || tappable || element is Button || element is InputView || element is Picker
-                || element is DatePicker || element is TimePicker || element is Switch || element is CheckBox || element is ItemsView<Cell> || element is ItemsView || element is WebView
+            var interesting = name != null || text != null || tappable || element is Button || element is ImageButton || element is InputView || element is Picker
+                || element is DatePicker || element is TimePicker || element is Switch || element is CheckBox || element is RadioButton || element is ItemsView<Cell> || element is ItemsView || element is WebView
                 || element.GetType().Assembly != typeof(Element).Assembly && !(element is Layout);
             if (!interesting)
                 return null;
@@ -262,6 +281,9 @@ namespace AndroidHost
                 line.Append(" #").Append(name);
             if (text != null)
                 line.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
+            var image = ImageOf(element);
+            if (image != null)
+                line.Append(" image=").Append(image);
             var placeholder = PlaceholderOf(element);
             if (!string.IsNullOrEmpty(placeholder))
                 line.Append(" placeholder=\"").Append(placeholder).Append('"');
@@ -269,6 +291,8 @@ namespace AndroidHost
                 line.Append(" (disabled)");
             if (element is VisualElement focused && focused.IsFocused)
                 line.Append(" (focused)");
+            if (element is RadioButton radio && radio.IsChecked)
+                line.Append(" (checked)");
             if (tappable)
                 line.Append(" (tappable)");
             if (element is WebView web && web.Source is UrlWebViewSource url)
@@ -293,6 +317,7 @@ namespace AndroidHost
                 case Picker picker: return picker.SelectedItem?.ToString();
                 case Switch toggle: return toggle.IsToggled ? "on" : "off";
                 case CheckBox check: return check.IsChecked ? "checked" : "unchecked";
+                case RadioButton radio: return radio.Content is View ? null : radio.Content?.ToString();
             }
             foreach (var property in new[] { "Text", "Value", "IsChecked", "Label" })
             {
@@ -357,7 +382,7 @@ namespace AndroidHost
 
         // ---- finding ----
 
-        /// <summary>Visible elements of the current page, in screen order.</summary>
+        /// <summary>Visible elements of the current page (its title view first), in screen order.</summary>
         IEnumerable<Element> VisibleElements()
         {
             var page = CurrentPage;
@@ -365,6 +390,8 @@ namespace AndroidHost
                 yield break;
             var stack = new Stack<Element>();
             stack.Push(page);
+            if (TitleViewOf(page) is View titleView)
+                stack.Push(titleView);
             while (stack.Count > 0)
             {
                 var element = stack.Pop();
@@ -388,11 +415,15 @@ namespace AndroidHost
             return elements.FirstOrDefault(e => string.Equals(NameOf(e, names), query, StringComparison.OrdinalIgnoreCase))
                 ?? elements.FirstOrDefault(e => string.Equals(TextOf(e)?.Trim(), query.Trim(), StringComparison.OrdinalIgnoreCase))
                 ?? elements.FirstOrDefault(e => string.Equals(PlaceholderOf(e), query, StringComparison.OrdinalIgnoreCase))
+                ?? elements.FirstOrDefault(e => string.Equals(ImageOf(e), query, StringComparison.OrdinalIgnoreCase))
                 ?? elements.FirstOrDefault(e => TextOf(e)?.IndexOf(query, StringComparison.OrdinalIgnoreCase) >= 0);
         }
 
         static string PlaceholderOf(Element element) =>
             element is InputView input ? input.Placeholder : element.GetType().GetProperty("PlaceholderText")?.GetValue(element) as string;
+
+        /// <summary>The image file an image button draws (how a person tells icon buttons apart).</summary>
+        static string ImageOf(Element element) => (element as ImageButton)?.Source is FileImageSource file ? file.File : null;
 
         Element Require(string query) => FindOnMain(query) ?? throw new DeviceException($"Nothing on screen is named or reads \"{query}\".");
 
@@ -455,6 +486,9 @@ namespace AndroidHost
                         return;
                     case CheckBox check:
                         check.IsChecked = !check.IsChecked;
+                        return;
+                    case RadioButton radio when radio.IsEnabled:
+                        radio.IsChecked = true;
                         return;
                     case InputView _:
                     case Picker _:
@@ -565,6 +599,35 @@ namespace AndroidHost
                 throw new DeviceException($"{element.GetType().Name} \"{name}\" has no items to pick.");
         });
 
+        /// <summary>Selects the tab at this index (from 0) of the innermost tabbed page, as a tap on its tab would.</summary>
+        public void SelectTab(int index) => OnMain(() =>
+        {
+            var tabs = Screen.ShownPages.OfType<TabbedPage>().LastOrDefault() ?? throw new DeviceException("No tabs are on screen.");
+            if (index < 0 || index >= tabs.Children.Count)
+                throw new DeviceException($"There is no tab {index}; the tabs are 0 to {tabs.Children.Count - 1}.");
+            tabs.CurrentPage = tabs.Children[index];
+        });
+
+        /// <summary>
+        /// Holds row <paramref name="from"/> of the list that is named or reads this (or holds it) and
+        /// drops it on row <paramref name="to"/>, through the list's DragDropItem entry point.
+        /// </summary>
+        public void Drag(string name, int from, int to) => OnMain(() =>
+        {
+            for (var element = Require(name); element != null; element = element.Parent)
+            {
+                if (!(EntryPoint(element, "DragDropItem", typeof(int), typeof(int)) is MethodInfo dragDrop))
+                    continue;
+                var count = (element.GetType().GetProperty("Items")?.GetValue(element) as IEnumerable)?.Cast<object>().Count() ?? 0;
+                if (from < 0 || to < 0 || from >= count || to >= count)
+                    throw new DeviceException($"\"{name}\" has no row {from} or {to}.");
+                if (!(bool)dragDrop.Invoke(element, new object[] { from, to }))
+                    throw new DeviceException("The row did not move (the list does not let it).");
+                return;
+            }
+            throw new DeviceException($"\"{name}\" is not in a list whose rows can be dragged.");
+        });
+
         /// <summary>Presses a button of the open dialog (the newest); a prompt takes its input with it.</summary>
         public void Answer(string button, string input = null)
         {
@@ -585,6 +648,15 @@ namespace AndroidHost
         {
             var dialog = Dialogs.LastOrDefault(d => d.Kind == DialogKind.Date) ?? throw new DeviceException("No date dialog is open.");
             MainThread.Send(() => dialog.DateDialog.DatePicker.UpdateDate(date.Year, date.Month - 1, date.Day));
+        }
+
+        /// <summary>Turns the open time dialog's wheels to the time (then Answer presses OK or Cancel).</summary>
+        public void SetTime(TimeSpan time)
+        {
+            var dialog = Dialogs.LastOrDefault(d => d.Kind == DialogKind.Time) ?? throw new DeviceException("No time dialog is open.");
+            if (time < TimeSpan.Zero || time >= TimeSpan.FromDays(1))
+                throw new DeviceException("The wheels show 00:00 to 23:59.");
+            MainThread.Send(() => dialog.Time = time);
         }
 
         /// <summary>The back key: closes the open dialog, else goes back a page (or leaves the app).</summary>

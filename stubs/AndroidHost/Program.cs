@@ -2,14 +2,19 @@
 // from standard input. Alerts, toasts, shared text and opened URLs are printed as they happen,
 // each line starting with "» ".
 //
-//   show                     the current page: tabs, toolbar, elements (type #name "text"), dialogs
-//   tap <name|text>          tap a button, tab, toolbar item, list row, map pin (by label), or anything tappable
+//   show                     the current page: tabs (by index), toolbar, title view, elements
+//                            (type #name "text"), dialogs
+//   tap <name|text>          tap a button, tab, toolbar item, list row, map pin (by label), radio button,
+//                            or anything tappable (title view elements too; an icon button by its image)
+//   tab <n>                  select the n-th tab (from 0) of the tabbed page on screen
 //   type <name|text> <text>  focus an input and type the text in place of its contents
 //   enter <name|text>        press the keyboard's return key in an input
 //   pick <name|text> <n|text>  pick a list row, picker item or tab header (by index or text)
-//   answer <button> [input]  press a button of the open alert / action sheet / prompt / date dialog
-//                            (a button with blank text: #0, #1, ...); a prompt takes the input
+//   drag <name|text> <i> <j> drag row i of the list (named, or holding the element) onto row j
+//   answer <button> [input]  press a button of the open alert / action sheet / prompt / date / time
+//                            dialog (a button with blank text: #0, #1, ...); a prompt takes the input
 //   date <yyyy-MM-dd>        turn the open date dialog to that date (then: answer OK)
+//   time <HH:mm>             turn the open time dialog to that time (then: answer OK)
 //   back                     the back key
 //   help, quit
 //
@@ -23,13 +28,16 @@ namespace AndroidHost
     public static class Program
     {
         const string Usage = @"commands:
-  show                       the current page
-  tap <name|text>            tap a button, tab, toolbar item, list row, map pin or tappable element
+  show                       the current page (tabs by index, title view, elements, dialogs)
+  tap <name|text>            tap a button, tab, toolbar item, list row, map pin, radio button or tappable element
+  tab <n>                    select the n-th tab (from 0)
   type <name|text> <text>    focus an input and type the text
   enter <name|text>          press the return key in an input
   pick <name|text> <n|text>  pick a list row, picker item or tab header
+  drag <name|text> <i> <j>   drag row i of a list onto row j
   answer <button> [input]    press a dialog button (#0, #1 for blank ones); a prompt takes the input
   date <yyyy-MM-dd>          set the open date dialog (then: answer OK)
+  time <HH:mm>               set the open time dialog (then: answer OK)
   back                       the back key
   help | quit";
 
@@ -74,6 +82,9 @@ namespace AndroidHost
                         case "tap":
                             device.Tap(rest);
                             break;
+                        case "tab":
+                            device.SelectTab(int.Parse(rest, CultureInfo.InvariantCulture));
+                            break;
                         case "type":
                         {
                             var (target, text) = Split(rest);
@@ -89,6 +100,13 @@ namespace AndroidHost
                             device.Pick(target, item);
                             break;
                         }
+                        case "drag":
+                        {
+                            var (target, rows) = Split(rest);
+                            var (from, to) = Split(rows);
+                            device.Drag(target, int.Parse(from, CultureInfo.InvariantCulture), int.Parse(to, CultureInfo.InvariantCulture));
+                            break;
+                        }
                         case "answer":
                         {
                             var (button, text) = Split(rest);
@@ -97,6 +115,9 @@ namespace AndroidHost
                         }
                         case "date":
                             device.SetDate(DateTime.ParseExact(rest, "yyyy-MM-dd", CultureInfo.InvariantCulture));
+                            break;
+                        case "time":
+                            device.SetTime(TimeSpan.ParseExact(rest, new[] { @"h\:mm", @"hh\:mm" }, CultureInfo.InvariantCulture));
                             break;
                         case "back":
                             device.Back();

@@ -3,7 +3,7 @@
 // sends them Appearing/Disappearing, marks them and their elements platform-enabled (Xamarin.Forms
 // holds alerts and action sheets until then), creates the renderers registered with
 // [assembly: ExportRenderer] for their elements, lays them out on a 360 x 640 screen, and keeps the
-// alerts, action sheets, prompts and date dialogs open until the device answers them.
+// alerts, action sheets, prompts, date and time dialogs open until the device answers them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +23,7 @@ namespace Xamarin.Forms.Platform.Android
         ActionSheet,
         Prompt,
         Date,
+        Time,
     }
 
     /// <summary>A dialog on screen, waiting for one of its buttons.</summary>
@@ -52,6 +53,9 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>The date dialog behind a Date dialog.</summary>
         public DatePickerDialog DateDialog { get; }
 
+        /// <summary>The time a Time dialog's wheels show (the device turns them).</summary>
+        public TimeSpan? Time { get; set; }
+
         public string Input { get; internal set; }
 
         /// <summary>
@@ -77,7 +81,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public override string ToString()
         {
-            var date = DateDialog != null ? " " + DateDialog.DatePicker.DateTime.ToString("yyyy-MM-dd") : "";
+            var date = DateDialog != null ? " " + DateDialog.DatePicker.DateTime.ToString("yyyy-MM-dd") : Time != null ? " " + Time.Value.ToString(@"hh\:mm") : "";
             return $"[{Kind}{date}] {Title} {Message}".TrimEnd() + " | " + string.Join(" | ", Buttons.Select(b => "[" + b + "]"));
         }
     }
@@ -182,6 +186,9 @@ namespace Xamarin.Forms.Platform.Android
             Activity = activity;
             Application = application;
             shown = new List<Page>();
+            // A new activity's window shows none of the old one's dialogs.
+            lock (dialogs)
+                dialogs.Clear();
             activity.Window.FocusChanged += OnFocusChanged;
             Refresh();
         }
@@ -241,10 +248,17 @@ namespace Xamarin.Forms.Platform.Android
                 root.Layout(Bounds);
         }
 
-        /// <summary>Marks the page and everything in it platform-enabled and gives each element its renderer.</summary>
+        /// <summary>
+        /// Marks the page and everything in it (and in its NavigationPage.TitleView) platform-enabled
+        /// and gives each element its renderer.
+        /// </summary>
         void Enable(Page page)
         {
-            foreach (var element in new Element[] { page }.Concat(((IElementController)page).Descendants()).OfType<VisualElement>().ToList())
+            var titleView = NavigationPage.GetTitleView(page);
+            var all = new Element[] { page }.Concat(((IElementController)page).Descendants());
+            if (titleView != null)
+                all = all.Concat(new Element[] { titleView }).Concat(((IElementController)titleView).Descendants());
+            foreach (var element in all.OfType<VisualElement>().ToList())
             {
                 if (enabled.TryGetValue(element, out _))
                     continue;
@@ -305,8 +319,26 @@ namespace Xamarin.Forms.Platform.Android
             if (Activity == null)
                 return;
             Activity.Window.SetFocus(view);
+            if (element is TimePicker time && !Dialogs.Any(d => d.Kind == DialogKind.Time))
+                OpenTimeDialog(time);
             if (element is InputView || element.GetType().GetProperty("Text")?.PropertyType == typeof(string) && !(element is Button) && !(element is Label))
                 Keyboard?.ShowSoftInput(view);
+        }
+
+        /// <summary>
+        /// The time dialog Android's TimePicker renderer opens on focus: OK writes its time to the
+        /// picker; either button takes the focus away.
+        /// </summary>
+        void OpenTimeDialog(TimePicker picker)
+        {
+            PendingDialog dialog = null;
+            dialog = new PendingDialog(DialogKind.Time, null, null, new[] { "OK", "Cancel" }, "Cancel", (button, input) =>
+            {
+                if (button == "OK")
+                    ((IElementController)picker).SetValueFromRenderer(TimePicker.TimeProperty, dialog.Time.Value);
+                picker.Unfocus();
+            }) { Time = picker.Time };
+            Open(dialog);
         }
 
         void OnFocusChanged(AView oldView, AView newView)
