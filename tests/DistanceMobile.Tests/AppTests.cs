@@ -17,13 +17,6 @@ namespace DistanceMobile.Tests
     {
         static string NewUserId() => "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        static AndroidDevice LaunchSignedOut()
-        {
-            // No id and password are saved, so the app does not sign in by itself.
-            LoginManager.InitUserInfo();
-            return AndroidDevice.Launch();
-        }
-
         static string AnswerAlert(AndroidDevice device)
         {
             var message = device.Dialogs.Last().Message;
@@ -34,7 +27,7 @@ namespace DistanceMobile.Tests
         [Fact]
         public void AppSignUp_ChecksTheFormThenShowsTheServersAnswer()
         {
-            using var device = LaunchSignedOut();
+            using var device = TestEnvironment.Launch();
             device.Tap("signUpButton");
             Assert.IsType<SignUpPage>(device.CurrentPage);
 
@@ -67,7 +60,7 @@ namespace DistanceMobile.Tests
             var id = NewUserId();
             await SignUpManager.SignUp(id, "pass1", "a@b.com", "Bob", "Ship Co", "123", "ops", "mgr", "KR", 0);
 
-            using (var device = LaunchSignedOut())
+            using (var device = TestEnvironment.Launch())
             {
                 device.Tap("signInButton");
                 Assert.Equal(LoginViewModel.EmptyFieldMessage, AnswerAlert(device));
@@ -96,7 +89,7 @@ namespace DistanceMobile.Tests
         [Fact]
         public void AppVersionCheck_AnOutdatedAppShowsTheUpdateMessageAndDoesNotSignIn()
         {
-            using var device = LaunchSignedOut();
+            using var device = TestEnvironment.Launch();
             var version = AppInfo.AppVersionMajor;
             try
             {

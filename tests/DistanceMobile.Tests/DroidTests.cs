@@ -26,7 +26,7 @@ namespace DistanceMobile.Tests
         [Fact]
         public void StartsAsAndroidDoesAndShowsTheLoginPage()
         {
-            using (var device = AndroidDevice.Launch())
+            using (var device = TestEnvironment.Launch())
             {
                 var activity = Assert.IsType<MainActivity>(device.Activity);
                 Assert.Equal("LoginPage", device.CurrentPage.GetType().Name);
@@ -64,7 +64,7 @@ namespace DistanceMobile.Tests
         [Fact]
         public void DateDialogOkSetsTheDateAndRaisesOkClicked()
         {
-            using (var device = AndroidDevice.Launch())
+            using (var device = TestEnvironment.Launch())
             {
                 var picker = Show(device, new DateTimePicker { DateTime = new DateTime(2024, 1, 2, 9, 30, 0) });
                 var changed = 0;
@@ -78,6 +78,7 @@ namespace DistanceMobile.Tests
                 Assert.Equal(new DateTime(2024, 3, 5, 9, 30, 0), picker.DateTime);
                 Assert.Equal(1, changed);
                 Assert.False(picker.datePicker.IsFocused);
+                device.Answer("Cancel"); // the time dialog that the date's OK opens
                 Assert.Empty(device.Dialogs);
             }
         }
@@ -85,7 +86,7 @@ namespace DistanceMobile.Tests
         [Fact]
         public void WebViewGetsWideViewportAndOverviewMode()
         {
-            using (var device = AndroidDevice.Launch())
+            using (var device = TestEnvironment.Launch())
             {
                 var web = Show(device, new WebView { Source = "http://127.0.0.1/" });
                 var renderer = Assert.IsType<CustomWebViewRenderer>(device.Screen.GetRenderer(web));
@@ -97,7 +98,7 @@ namespace DistanceMobile.Tests
         [Fact]
         public void KeyboardHelperHidesTheKeyboardAndClearsFocus()
         {
-            using (var device = AndroidDevice.Launch())
+            using (var device = TestEnvironment.Launch())
             {
                 var entry = Show(device, new Entry { Placeholder = "name" });
                 entry.Completed += (s, e) => ((Page)entry.Parent.Parent).HideKeyboard();
@@ -114,7 +115,7 @@ namespace DistanceMobile.Tests
         [Fact]
         public void MapMarkersShareOneNativeIconPerId()
         {
-            using (var device = AndroidDevice.Launch())
+            using (var device = TestEnvironment.Launch())
             {
                 var map = Show(device, new Map());
                 device.MainThread.Send(() =>
@@ -170,7 +171,7 @@ namespace DistanceMobile.Tests
         [Fact]
         public void UnobservedAndUnhandledExceptionsReachTheCrashQueue()
         {
-            using (var device = AndroidDevice.Launch())
+            using (var device = TestEnvironment.Launch())
             {
                 var unobserved = "unobserved-" + Guid.NewGuid().ToString("N");
                 var unhandled = "unhandled-" + Guid.NewGuid().ToString("N");
@@ -209,23 +210,26 @@ namespace DistanceMobile.Tests
         }
 
         [Fact]
-        public void UnsentCrashReportIsSentAfterARestart()
+        public async Task UnsentCrashReportIsSentAfterARestart()
         {
             var message = "kept-" + Guid.NewGuid().ToString("N");
             var home = Environment.GetEnvironmentVariable("HOME");
             var server = Environment.GetEnvironmentVariable("DISTANCE_SERVER");
             try
             {
-                using (var device = AndroidDevice.Launch())
+                using (var device = TestEnvironment.Launch())
                 {
                     Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(Path.Combine(home, "restart-" + message)).FullName);
                     Environment.SetEnvironmentVariable("DISTANCE_SERVER", "http://127.0.0.1:9");
-                    device.MainThread.Send(() => new AppProcess().Call("CrashReportManager", "SendReport", new InvalidOperationException(message), "Android"));
+                    // On the thread pool, as MainActivity starts the sender (awaited, not waited on, so it
+                    // does not run inline here): its endless loop begun on the main thread would keep the
+                    // device busy for good, and on the test's thread xUnit would wait for it.
+                    await Task.Run(() => new AppProcess().Call("CrashReportManager", "SendReport", new InvalidOperationException(message), "Android"));
                     Thread.Sleep(500);
                     Assert.False(CrashLogHas(message));
 
                     Environment.SetEnvironmentVariable("DISTANCE_SERVER", server);
-                    device.MainThread.Send(() => new AppProcess().Call("CrashReportManager", "StartSendServer"));
+                    await Task.Run(() => new AppProcess().Call("CrashReportManager", "StartSendServer"));
 
                     Assert.True(WaitUntil(() => CrashLogHas(message), 5));
                 }

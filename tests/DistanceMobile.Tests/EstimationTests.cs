@@ -29,15 +29,13 @@ namespace DistanceMobile.Tests
         static AndroidDevice OpenEstimationTab()
         {
             var id = "e" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            LoginManager.InitUserInfo();
-            var device = AndroidDevice.Launch();
+            var device = TestEnvironment.Launch();
             SignUpManager.SignUp(id, "pass1", "a@b.com", "Eve", "Ship Co", "123", "ops", "mgr", "KR", 0).Wait();
             device.Type("userIdEntry", id);
             device.Type("passwordEntry", "pass1");
             device.Tap("signInButton");
             device.MainThread.Send(() =>
             {
-                Store.Clear();
                 Store.Items = new List<PortRotationItem>
                 {
                     new PortRotationItem { Type = PortRotationType.Ballast, Speed = 12, IdleDays = 1, WorkDays = 2 },
@@ -202,10 +200,9 @@ namespace DistanceMobile.Tests
         [Fact]
         public void EstimationLumpSumRevenue_FollowsQuantityTimesFreightUntilARevenueDiffers()
         {
-            using var device = AndroidDevice.Launch();
+            using var device = TestEnvironment.Launch();
             device.MainThread.Send(() =>
             {
-                Store.Clear();
                 var vm = new EstimationViewModel();
                 vm.LoadData();
                 var est = vm.EstimationData;

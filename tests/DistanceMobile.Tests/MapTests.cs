@@ -17,34 +17,17 @@ using Xunit;
 
 namespace DistanceMobile.Tests
 {
-    public class MapTests : IDisposable
+    public class MapTests
     {
-        Settings setting;
-        (double, double, bool, bool) saved;
-
-        /// <summary>Leaves the shared rotation empty and the settings as they were, for the tests that follow.</summary>
-        public void Dispose()
-        {
-            if (setting != null)
-                Android.OS.Looper.MainLooper.Send(() =>
-                {
-                    BaseViewModel.DataStore.Clear();
-                    (setting.DefaultBallastSpeed, setting.DefaultLadenSpeed, setting.IsShowBypassOption, setting.IsMoveToMapAfterGetDistance) = saved;
-                    return setting.SaveSettings();
-                }).Wait();
-        }
-
         /// <summary>
         /// Signs a new user in and adds the ports through the port picker. A phone runs one app per
         /// process; here earlier launches left their map pages on the static draw event and the
-        /// first App's settings in MapViewModel, and DependencyService keeps the first DataStore, so
-        /// only this launch's page and settings are kept and the rotation is cleared.
+        /// first App's settings in MapViewModel, so only this launch's page and settings are kept.
         /// </summary>
-        async Task<AndroidDevice> LaunchWithPorts(bool bypass, params string[] ports)
+        static async Task<AndroidDevice> LaunchWithPorts(bool bypass, params string[] ports)
         {
             var id = "m" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            LoginManager.InitUserInfo();
-            var device = AndroidDevice.Launch();
+            var device = TestEnvironment.Launch();
             await SignUpManager.SignUp(id, "pass1", "a@b.com", "Map", "Co", "1", "ops", "mgr", "KR", 0);
             device.Type("userIdEntry", id);
             device.Type("passwordEntry", "pass1");
@@ -53,9 +36,7 @@ namespace DistanceMobile.Tests
             drawEvent.SetValue(null, ((EventHandler)drawEvent.GetValue(null)).GetInvocationList().Last());
             device.MainThread.Send(() =>
             {
-                BaseViewModel.DataStore.Clear();
-                MapViewModel.Setting = setting = BaseViewModel.DataStore.Setting;
-                saved = (setting.DefaultBallastSpeed, setting.DefaultLadenSpeed, setting.IsShowBypassOption, setting.IsMoveToMapAfterGetDistance);
+                MapViewModel.Setting = BaseViewModel.DataStore.Setting;
                 MapViewModel.Setting.IsShowBypassOption = bypass;
                 MapViewModel.Setting.IsMoveToMapAfterGetDistance = true;
             });
@@ -100,6 +81,8 @@ namespace DistanceMobile.Tests
             device.WaitIdle();
         }
 
+        static void GetDistance(AndroidDevice device) => TestEnvironment.AwaitDistance(device, () => device.Tap("sortListButton"));
+
         static int DistanceCount(AndroidDevice device) => device.MainThread.Send(() => GetDistanceManager.GetDistanceCount(true));
 
         [Fact]
@@ -112,7 +95,7 @@ namespace DistanceMobile.Tests
             device.Tap("addPortButton");
             device.Type("PortTextEdit", "SING");
             device.Tap("SINGAPORE");
-            device.Tap("sortListButton");
+            GetDistance(device);
 
             Assert.IsType<MapPage>(device.CurrentPage);
             var items = BaseViewModel.DataStore.Items;
@@ -143,12 +126,12 @@ namespace DistanceMobile.Tests
         {
             using var device = await LaunchWithPorts(false, "BUSAN", "TOKYO");
             device.MainThread.Send(() => MapViewModel.Setting.IsMoveToMapAfterGetDistance = false);
-            device.Tap("sortListButton");
+            GetDistance(device);
             Assert.IsType<PortRotationPage>(device.CurrentPage);
             Assert.True(BaseViewModel.DataStore.Items[1].Distance > 0);
 
             device.MainThread.Send(() => BaseViewModel.DataStore.Items[1].Port = new Port { Name = "ATLANTIS" });
-            device.Tap("sortListButton");
+            GetDistance(device);
             Assert.Contains("toast Unknown port: ATLANTIS", device.Log);
         }
 
@@ -157,10 +140,10 @@ namespace DistanceMobile.Tests
         {
             using var device = await LaunchWithPorts(true, "ROTTERDAM", "HAMBURG");
             var count = DistanceCount(device);
-            device.Tap("sortListButton");
+            GetDistance(device);
             Assert.Equal("[ActionSheet] ECA bypass option | [Keep route] | [Bypass ECA] | [Minimize ECA] | [Cancel]", LastDialog(device));
 
-            device.Answer("Bypass ECA");
+            TestEnvironment.AwaitDistance(device, () => device.Answer("Bypass ECA"));
             Assert.Equal(count + 2, DistanceCount(device));
             Assert.IsType<MapPage>(device.CurrentPage);
             Assert.True(BaseViewModel.DataStore.Items[1].Eca > 0);
@@ -171,7 +154,7 @@ namespace DistanceMobile.Tests
         public async Task MapRoutePin_RemovesAPortOrPicksARoutingPointAndAsksForTheRouteAgain()
         {
             using var device = await LaunchWithPorts(false, "ROTTERDAM", "FUJAIRAH", "SINGAPORE");
-            device.Tap("sortListButton");
+            GetDistance(device);
             Pin RoutePin(string label) => GoogleMap(device).Pins.First(p => MarkerManager.MarkerType.ROUTING_POINT.Equals(p.Tag) && p.Label == label);
 
             // The start of the first leg offers the canal it could pass.
@@ -190,7 +173,7 @@ namespace DistanceMobile.Tests
         public async Task MapPortPin_InfoWindowOfARoutingPointOpensItsViewerPage()
         {
             using var device = await LaunchWithPorts(false, "SUEZ CANAL", "MUMBAI");
-            device.Tap("sortListButton");
+            GetDistance(device);
             var pin = GoogleMap(device).Pins.Single(p => MarkerManager.MarkerType.PORT.Equals(p.Tag));
 
             TapPin(device, pin, infoWindow: true);
@@ -208,7 +191,7 @@ namespace DistanceMobile.Tests
             Assert.Equal("[Alert] info Calculate a route first. | [ｷｬﾝｾﾙ]", LastDialog(device));
             device.Answer("ｷｬﾝｾﾙ");
 
-            device.Tap("sortListButton");
+            GetDistance(device);
             var distance = BaseViewModel.DataStore.Total.Distance;
             TapTitleButton(device);
             device.Tap("プロファイル保存");
@@ -234,7 +217,7 @@ namespace DistanceMobile.Tests
         public async Task MapMenuSheet_RefusesNamesWithSpacesOrEmptyAndOffersToDeleteABrokenSlot()
         {
             using var device = await LaunchWithPorts(false, "BUSAN", "TOKYO");
-            device.Tap("sortListButton");
+            GetDistance(device);
             var slot = FileManager.SlotCount - 1;
             var label = $"{slot + 1}. EMPTY";
             FileManager.DeleteFiles(FileManager.GetSlotPath(slot, null));

@@ -26,14 +26,12 @@ namespace DistanceMobile.Tests
         /// <summary>Starts the app, signs in and shows the port-rotation tab with an empty rotation.</summary>
         static AndroidDevice LaunchOnRotation()
         {
-            LoginManager.InitUserInfo();
-            var device = AndroidDevice.Launch();
+            var device = TestEnvironment.Launch();
             if (user == null)
             {
                 user = "pr" + Guid.NewGuid().ToString("N").Substring(0, 8);
                 SignUpManager.SignUp(user, "pass1", "a@b.com", "Pat", "Ship Co", "1", "ops", "mgr", "KR", 0).Wait();
             }
-            device.MainThread.Send(() => BaseViewModel.DataStore.Clear());
             device.Type("userIdEntry", user);
             device.Type("passwordEntry", "pass1");
             device.Tap("signInButton");
@@ -255,25 +253,17 @@ namespace DistanceMobile.Tests
         {
             using var device = LaunchOnRotation();
             var setting = BaseViewModel.DataStore.Setting;
-            var unit = setting.TimeUnitType;
-            try
-            {
-                AddByName(device, "bus", "BUSAN");
-                setting.TimeUnitType = TimeUnitType.Hours;
-                EditRow(device, 0, "idleButton", "36");
-                setting.TimeUnitType = TimeUnitType.Days;
-                EditRow(device, 0, "workingButton", "2");
-                var row = Rows(device)[0];
-                Assert.Equal((1.5, 2, 3.5), (row.IdleDays, row.WorkDays, row.PortDays));
-                Assert.Equal(row.Arrival.AddDays(3.5), row.Departure);
+            AddByName(device, "bus", "BUSAN");
+            setting.TimeUnitType = TimeUnitType.Hours;
+            EditRow(device, 0, "idleButton", "36");
+            setting.TimeUnitType = TimeUnitType.Days;
+            EditRow(device, 0, "workingButton", "2");
+            var row = Rows(device)[0];
+            Assert.Equal((1.5, 2, 3.5), (row.IdleDays, row.WorkDays, row.PortDays));
+            Assert.Equal(row.Arrival.AddDays(3.5), row.Departure);
 
-                setting.TimeUnitType = TimeUnitType.Hours;
-                Assert.Equal(48m, EditRow(device, 0, "workingButton", null, ok: false));
-            }
-            finally
-            {
-                setting.TimeUnitType = unit;
-            }
+            setting.TimeUnitType = TimeUnitType.Hours;
+            Assert.Equal(48m, EditRow(device, 0, "workingButton", null, ok: false));
         }
 
         [Fact]
@@ -344,38 +334,29 @@ namespace DistanceMobile.Tests
         public void PortRotationReload_AfterAProfileIsLoaded()
         {
             using var device = LaunchOnRotation();
-            var setting = BaseViewModel.DataStore.Setting;
-            var toMap = setting.IsMoveToMapAfterGetDistance;
-            setting.IsMoveToMapAfterGetDistance = false;
-            try
+            BaseViewModel.DataStore.Setting.IsMoveToMapAfterGetDistance = false;
+            AddByName(device, "bus", "BUSAN");
+            AddByName(device, "tok", "TOKYO");
+            TestEnvironment.AwaitDistance(device, () => device.Tap("sortListButton"));
+            Assert.NotNull(GetDistanceManager.LastResult);
+            void OpenSheet()
             {
-                AddByName(device, "bus", "BUSAN");
-                AddByName(device, "tok", "TOKYO");
-                device.Tap("sortListButton");
-                Assert.True(device.WaitFor(() => GetDistanceManager.LastResult != null && Application.Current.MainPage.IsEnabled));
-                void OpenSheet()
-                {
-                    // The title-bar button: the device cannot reach a NavigationPage.TitleView yet.
-                    device.MainThread.Send(() => ((IButtonController)device.CurrentPage.FindByName<ImageButton>("backImageButton")).SendClicked());
-                    device.WaitIdle();
-                }
-                OpenSheet();
-                device.Tap("プロファイル保存");
-                var slot = device.Dialogs.Last().Buttons.First(b => b.StartsWith("3."));
-                device.Answer(slot);
-                device.Answer("OK", "route" + user);
-                device.Tap("clearListButton");
-                Assert.Empty(Rows(device));
+                // The title-bar button: the device cannot reach a NavigationPage.TitleView yet.
+                device.MainThread.Send(() => ((IButtonController)device.CurrentPage.FindByName<ImageButton>("backImageButton")).SendClicked());
+                device.WaitIdle();
+            }
+            OpenSheet();
+            device.Tap("プロファイル保存");
+            var slot = device.Dialogs.Last().Buttons.First(b => b.StartsWith("3."));
+            device.Answer(slot);
+            device.Answer("OK", "route" + user);
+            device.Tap("clearListButton");
+            Assert.Empty(Rows(device));
 
-                OpenSheet();
-                device.Tap("プロファイル読込");
-                device.Answer("3. route" + user);
-                Assert.Equal(new[] { "BUSAN", "TOKYO" }, Rows(device).Select(r => r.Port.Name));
-            }
-            finally
-            {
-                setting.IsMoveToMapAfterGetDistance = toMap;
-            }
+            OpenSheet();
+            device.Tap("プロファイル読込");
+            device.Answer("3. route" + user);
+            Assert.Equal(new[] { "BUSAN", "TOKYO" }, Rows(device).Select(r => r.Port.Name));
         }
     }
 }

@@ -15,15 +15,8 @@ using Xunit;
 
 namespace DistanceMobile.Tests
 {
-    public class ReportTests : IDisposable
+    public class ReportTests
     {
-        /// <summary>The data store is shared by every test in the process: leave it empty.</summary>
-        public void Dispose()
-        {
-            BaseViewModel.DataStore.Clear();
-            BaseViewModel.DataStore.Setting = new DistanceMobile.Types.Settings();
-        }
-
         static PortRotationItem Item(string name, PortRotationType type, double distance, double eca, double weather, double work,
             double idle, double portCharge, bool seca = false) => new PortRotationItem
         {
@@ -54,8 +47,7 @@ namespace DistanceMobile.Tests
         static async Task<AndroidDevice> OpenEstimationTab()
         {
             var id = "r" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            LoginManager.InitUserInfo();
-            var device = AndroidDevice.Launch();
+            var device = TestEnvironment.Launch();
             await SignUpManager.SignUp(id, "pass1", "a@b.com", "Ria", "Ship Co", "123", "ops", "mgr", "KR", 0);
             device.Type("userIdEntry", id);
             device.Type("passwordEntry", "pass1");
@@ -133,7 +125,7 @@ namespace DistanceMobile.Tests
         [Fact]
         public void ReportAnalyzerApply_SolvesEachFigureSoTheFullCalculationAgrees()
         {
-            using var device = AndroidDevice.Launch();
+            using var device = TestEnvironment.Launch();
             device.MainThread.Send(() =>
             {
                 var store = BaseViewModel.DataStore;
@@ -173,7 +165,7 @@ namespace DistanceMobile.Tests
         [Fact]
         public void ReportExport_ListsEachPortAndTheTotalsInDaysOrHours()
         {
-            using var device = AndroidDevice.Launch();
+            using var device = TestEnvironment.Launch();
             var culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             try

@@ -12,6 +12,7 @@ using System.Web;
 using DistanceMobileCore;
 using DistanceMobileCore.Lib;
 using DistanceMobileCore.Types;
+using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 
@@ -22,14 +23,11 @@ namespace DistanceMobile.Tests
         public ServerTests()
         {
             TestEnvironment.Init();
-            // As the app starts: device info for the User-Agent (App's constructor), and an
-            // Application on the Android platform stand-in for Application.Properties.
-            AppInfo.Init();
+            // Device info for the User-Agent and an Application for Application.Properties, from the
+            // app's start on the device (an earlier Forms.Init here would miss the head's renderers).
             if (Application.Current == null)
-            {
-                Forms.Init(Android.App.Application.Context, null);
-                new Application();
-            }
+                TestEnvironment.Launch().Dispose();
+            AppInfo.Init();
         }
 
         private static async Task<string> SignUpAndLogIn()
@@ -140,8 +138,10 @@ namespace DistanceMobile.Tests
             var mark = "server-test " + Guid.NewGuid();
             CrashReportManager.SendReport(mark);
 
+            // The sender posts one queued report every 10 s, so reports that earlier tests queued go first.
+            var queued = JArray.Parse(CryptoManager.GetInstance().DecryptByDefaultKey(FileManager.ReadFile(FileManager.GetFilePath("CRASH_REPORT.dat")))).Count;
             var log = TestEnvironment.Server.CrashLogPath;
-            for (var i = 0; i < 100 && !(File.Exists(log) && File.ReadAllText(log).Contains(mark)); i++)
+            for (var end = DateTime.UtcNow.AddSeconds(10 * queued + 10); DateTime.UtcNow < end && !(File.Exists(log) && File.ReadAllText(log).Contains(mark));)
             {
                 await Task.Delay(200);
             }

@@ -1,6 +1,6 @@
 // Issue 9 on the device stand-in: the settings tab (and the menu sheet's settings button), changing
 // a setting, sign out, the viewer pages and sharing the app; plus the rules the settings rest on.
-// Each test puts the default settings back, since Application.Properties outlives a launch.
+// TestEnvironment.Launch starts each test from the default settings.
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -19,15 +19,10 @@ namespace DistanceMobile.Tests
     {
         static Settings Setting => BaseViewModel.DataStore.Setting;
 
-        /// <summary>
-        /// Signs a new user in through the login page, from the default settings (whatever other
-        /// tests left), and opens the fourth (settings) tab.
-        /// </summary>
+        /// <summary>Signs a new user in through the login page and opens the fourth (settings) tab.</summary>
         static async Task<AndroidDevice> LaunchOnSettingsTab()
         {
-            LoginManager.InitUserInfo();
-            var device = AndroidDevice.Launch();
-            RestoreDefaults(device);
+            var device = TestEnvironment.Launch();
             var id = "s" + Guid.NewGuid().ToString("N").Substring(0, 8);
             await SignUpManager.SignUp(id, "pass1", "a@b.com", "Sam", "Ship Co", "123", "ops", "mgr", "KR", 0);
             device.Type("userIdEntry", id);
@@ -38,17 +33,6 @@ namespace DistanceMobile.Tests
             device.MainThread.Send(() => main.CurrentPage = main.Children[3]);
             device.WaitIdle();
             return device;
-        }
-
-        static void RestoreDefaults(AndroidDevice device)
-        {
-            device.MainThread.Send(() =>
-            {
-                var defaults = new Settings();
-                foreach (var property in typeof(Settings).GetProperties())
-                    property.SetValue(Setting, property.GetValue(defaults));
-                return Setting.SaveSettings();
-            }).Wait();
         }
 
         [Fact]
@@ -73,17 +57,10 @@ namespace DistanceMobile.Tests
             Assert.Contains("\"In Ballast(14) / Laden(13)\"", device.Show());
 
             // A change there shows on the settings tab when it shows again.
-            try
-            {
-                device.Tap("Typhoon");
-                device.MainThread.Send(() => main.CurrentPage = main.Children[3]);
-                device.WaitIdle();
-                Assert.Contains("Label \"Typhoon\"\n    Switch \"off\"", device.Show().Replace("\r", ""));
-            }
-            finally
-            {
-                RestoreDefaults(device);
-            }
+            device.Tap("Typhoon");
+            device.MainThread.Send(() => main.CurrentPage = main.Children[3]);
+            device.WaitIdle();
+            Assert.Contains("Label \"Typhoon\"\n    Switch \"off\"", device.Show().Replace("\r", ""));
         }
 
         [Fact]
@@ -112,7 +89,6 @@ namespace DistanceMobile.Tests
             }
             finally
             {
-                RestoreDefaults(device);
                 device.Dispose();
             }
         }
@@ -164,44 +140,30 @@ namespace DistanceMobile.Tests
         [Fact]
         public void SettingRule_EverySettingRoundTripsThroughApplicationProperties()
         {
-            using var device = AndroidDevice.Launch();
-            try
-            {
-                var saved = new Settings { DateType = "dd.MM.yyyy", TimeUnitType = DistanceMobileCore.Types.TimeUnitType.Days, CurrencyType = CurrencyType.EURO,
-                    IsShowTyphoon = false, IsShowBypassOption = false, IsMoveToMapAfterGetDistance = false, IsAutoSignIn = false,
-                    IsSuezAllowed = false, IsPanamaAllowed = false, IsKielAllowed = true, AntiPiracy = DistanceMobileCore.Types.AntiPiracy.None,
-                    DefaultBallastSpeed = 12.5, DefaultLadenSpeed = 10 };
-                var loaded = new Settings();
-                device.MainThread.Send(() => saved.SaveSettings()).Wait();
-                device.MainThread.Send(() => loaded.LoadSettings());
-                foreach (var property in typeof(Settings).GetProperties())
-                    Assert.Equal(property.GetValue(saved), property.GetValue(loaded));
-            }
-            finally
-            {
-                RestoreDefaults(device);
-            }
+            using var device = TestEnvironment.Launch();
+            var saved = new Settings { DateType = "dd.MM.yyyy", TimeUnitType = DistanceMobileCore.Types.TimeUnitType.Days, CurrencyType = CurrencyType.EURO,
+                IsShowTyphoon = false, IsShowBypassOption = false, IsMoveToMapAfterGetDistance = false, IsAutoSignIn = false,
+                IsSuezAllowed = false, IsPanamaAllowed = false, IsKielAllowed = true, AntiPiracy = DistanceMobileCore.Types.AntiPiracy.None,
+                DefaultBallastSpeed = 12.5, DefaultLadenSpeed = 10 };
+            var loaded = new Settings();
+            device.MainThread.Send(() => saved.SaveSettings()).Wait();
+            device.MainThread.Send(() => loaded.LoadSettings());
+            foreach (var property in typeof(Settings).GetProperties())
+                Assert.Equal(property.GetValue(saved), property.GetValue(loaded));
         }
 
         [Fact]
         public void SettingRule_SpeedsUnderOneAreSavedAsOne()
         {
-            using var device = AndroidDevice.Launch();
-            try
+            using var device = TestEnvironment.Launch();
+            device.MainThread.Send(() =>
             {
-                device.MainThread.Send(() =>
-                {
-                    Setting.DefaultBallastSpeed = 0.5;
-                    Setting.DefaultLadenSpeed = 0;
-                    return new SettingViewModel().SaveChanged();
-                }).Wait();
-                Assert.Equal(1.0, Application.Current.Properties["DefaultBallastSpeed"]);
-                Assert.Equal(1.0, Application.Current.Properties["DefaultLadenSpeed"]);
-            }
-            finally
-            {
-                RestoreDefaults(device);
-            }
+                Setting.DefaultBallastSpeed = 0.5;
+                Setting.DefaultLadenSpeed = 0;
+                return new SettingViewModel().SaveChanged();
+            }).Wait();
+            Assert.Equal(1.0, Application.Current.Properties["DefaultBallastSpeed"]);
+            Assert.Equal(1.0, Application.Current.Properties["DefaultLadenSpeed"]);
         }
     }
 }

@@ -21,6 +21,8 @@ namespace DistanceMobile.Droid
     [Activity(Label = "DistanceM", MainLauncher = true, Icon = "@mipmap/launcher", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize, LaunchMode = LaunchMode.SingleTop, ScreenOrientation = ScreenOrientation.Portrait)]
     public class MainActivity : FormsPlatform
     {
+        static bool crashHandlersAttached;
+
         protected override void OnCreate(Bundle savedInstanceState)
         {
             // Forces light mode before base.OnCreate so that the first inflated views use the day
@@ -29,19 +31,24 @@ namespace DistanceMobile.Droid
             base.OnCreate(savedInstanceState);
 
             // These handlers are attached before the app loads, so errors raised during startup
-            // are also reported.
-            TaskScheduler.UnobservedTaskException += (sender, e) =>
+            // are also reported. Once per process: an activity created again in the same process
+            // (after the user backed out) must not report each crash once more.
+            if (!crashHandlersAttached)
             {
-                var exc = new Exception("TaskScheduler Unhandled Exception ", e.Exception);
-                ReportCrash(exc);
-            };
+                crashHandlersAttached = true;
+                TaskScheduler.UnobservedTaskException += (sender, e) =>
+                {
+                    var exc = new Exception("TaskScheduler Unhandled Exception ", e.Exception);
+                    ReportCrash(exc);
+                };
 
-            AppDomain.CurrentDomain.UnhandledException += (sender, e) =>
-            {
-                // If ExceptionObject is not an Exception, the wrapper's inner exception is null.
-                var exc = new Exception("Domain Unhandled Exception ", e.ExceptionObject as Exception);
-                ReportCrash(exc);
-            };
+                AppDomain.CurrentDomain.UnhandledException += (sender, e) =>
+                {
+                    // If ExceptionObject is not an Exception, the wrapper's inner exception is null.
+                    var exc = new Exception("Domain Unhandled Exception ", e.ExceptionObject as Exception);
+                    ReportCrash(exc);
+                };
+            }
 
             // Set before LoadApplication so the shared App sees DeviceId from its first use.
             var deviceIdName = Settings.Secure.GetString(Android.App.Application.Context.ContentResolver, Settings.Secure.AndroidId);
