@@ -28,12 +28,7 @@ namespace DistanceMobile.Tests
         /// </summary>
         static AndroidDevice OpenEstimationTab()
         {
-            var id = "e" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var device = TestEnvironment.Launch();
-            SignUpManager.SignUp(id, "pass1", "a@b.com", "Eve", "Ship Co", "123", "ops", "mgr", "KR", 0).Wait();
-            device.Type("userIdEntry", id);
-            device.Type("passwordEntry", "pass1");
-            device.Tap("signInButton");
+            var device = TestEnvironment.LaunchSignedIn();
             device.MainThread.Send(() =>
             {
                 Store.Items = new List<PortRotationItem>

@@ -26,12 +26,7 @@ namespace DistanceMobile.Tests
         /// </summary>
         static async Task<AndroidDevice> LaunchWithPorts(bool bypass, params string[] ports)
         {
-            var id = "m" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var device = TestEnvironment.Launch();
-            await SignUpManager.SignUp(id, "pass1", "a@b.com", "Map", "Co", "1", "ops", "mgr", "KR", 0);
-            device.Type("userIdEntry", id);
-            device.Type("passwordEntry", "pass1");
-            device.Tap("signInButton");
+            var device = TestEnvironment.LaunchSignedIn();
             var drawEvent = typeof(MapViewModel).GetField("DrawEvent", BindingFlags.Static | BindingFlags.NonPublic);
             drawEvent.SetValue(null, ((EventHandler)drawEvent.GetValue(null)).GetInvocationList().Last());
             device.MainThread.Send(() =>
@@ -77,8 +72,7 @@ namespace DistanceMobile.Tests
 
         static void ShowTab(AndroidDevice device, int index)
         {
-            device.MainThread.Send(() => { var main = (MainPage)Application.Current.MainPage; main.CurrentPage = main.Children[index]; });
-            device.WaitIdle();
+            device.SelectTab(index);
         }
 
         static void GetDistance(AndroidDevice device) => TestEnvironment.AwaitDistance(device, () => device.Tap("sortListButton"));

@@ -46,12 +46,7 @@ namespace DistanceMobile.Tests
 
         static async Task<AndroidDevice> OpenEstimationTab()
         {
-            var id = "r" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var device = TestEnvironment.Launch();
-            await SignUpManager.SignUp(id, "pass1", "a@b.com", "Ria", "Ship Co", "123", "ops", "mgr", "KR", 0);
-            device.Type("userIdEntry", id);
-            device.Type("passwordEntry", "pass1");
-            device.Tap("signInButton");
+            var device = TestEnvironment.LaunchSignedIn();
             var main = Assert.IsType<MainPage>(Application.Current.MainPage);
             // The tabs have blank titles, so the device cannot tap one; the test picks it as a tap would.
             device.MainThread.Send(() =>

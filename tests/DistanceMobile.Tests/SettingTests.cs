@@ -22,16 +22,9 @@ namespace DistanceMobile.Tests
         /// <summary>Signs a new user in through the login page and opens the fourth (settings) tab.</summary>
         static async Task<AndroidDevice> LaunchOnSettingsTab()
         {
-            var device = TestEnvironment.Launch();
-            var id = "s" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            await SignUpManager.SignUp(id, "pass1", "a@b.com", "Sam", "Ship Co", "123", "ops", "mgr", "KR", 0);
-            device.Type("userIdEntry", id);
-            device.Type("passwordEntry", "pass1");
-            device.Tap("signInButton");
-            var main = Assert.IsType<MainPage>(Application.Current.MainPage);
-            // The tabs have blank titles, so the tab is picked as a tab tap would pick it.
-            device.MainThread.Send(() => main.CurrentPage = main.Children[3]);
-            device.WaitIdle();
+            var device = TestEnvironment.LaunchSignedIn();
+            Assert.IsType<MainPage>(Application.Current.MainPage);
+            device.SelectTab(3);
             return device;
         }
 

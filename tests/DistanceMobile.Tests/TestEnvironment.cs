@@ -89,6 +89,18 @@ namespace DistanceMobile.Tests
             return AndroidDevice.Launch();
         }
 
+        /// <summary>Launch(), then signs in on the login page as a user just signed up on the server stand-in.</summary>
+        public static AndroidDevice LaunchSignedIn()
+        {
+            var id = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var device = Launch();
+            SignUpManager.SignUp(id, "pass1", "a@b.com", "Tester", "Ship Co", "123", "ops", "mgr", "KR", 0).Wait();
+            device.Type("userIdEntry", id);
+            device.Type("passwordEntry", "pass1");
+            device.Tap("signInButton");
+            return device;
+        }
+
         /// <summary>
         /// Does what starts a distance request (a tap, a dialog answer) and waits until the request is
         /// over or a dialog asks: the app sends it off the main thread, where the device's idle wait
