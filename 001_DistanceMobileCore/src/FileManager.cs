@@ -74,7 +74,8 @@ namespace DistanceMobileCore
                 throw new ArgumentOutOfRangeException(nameof(index));
 
             var directory = Path.Combine(PersonalFolder, SlotFolder, index.ToString());
-            return title == null ? directory : Path.Combine(directory, title + SlotExtension);
+            // The title is escaped, so that every name the menu sheet accepts ("ab/cd" too) is one file.
+            return title == null ? directory : Path.Combine(directory, Uri.EscapeDataString(title) + SlotExtension);
         }
 
         /// <summary>
@@ -90,7 +91,7 @@ namespace DistanceMobileCore
                 var file = Directory.Exists(directory)
                     ? Directory.GetFiles(directory, "*" + SlotExtension).OrderBy(f => f).FirstOrDefault()
                     : null;
-                var title = file == null ? EmptySlotName : Path.GetFileNameWithoutExtension(file);
+                var title = file == null ? EmptySlotName : Uri.UnescapeDataString(Path.GetFileNameWithoutExtension(file));
                 names.Add((i + 1) + ". " + title);
             }
             return names;

@@ -17,8 +17,8 @@ namespace DistanceMobileCore
         private static readonly Uri typhoonUri = new Uri(ServerConfig.OldEdgeApiBaseUrl + "mobile/ReqTyphoonLists");
 
         /// <summary>
-        /// Fetches the typhoon tracks and replaces MapObjectManager.Typhoon with one pin per track
-        /// point and the track lines, coloured as the server sends them.
+        /// Fetches the typhoon tracks and replaces MapObjectManager.Typhoon with one pin and one
+        /// probability circle per track point and the track lines, coloured as the server sends them.
         /// </summary>
         public static async Task GetFromServer()
         {
@@ -38,6 +38,14 @@ namespace DistanceMobileCore
                     mapObject.Pins.Add(MarkerManager.DrawMarker(MarkerManager.MarkerType.TYPHOON,
                         BitmapDescriptorFactory.DefaultMarker(Color.FromHex(point.Color)),
                         new GeoPoint(point.Lat, point.Lon), point.Name, point.TimeStr));
+                    // The probability radius is in nautical miles.
+                    mapObject.Circles.Add(new Circle
+                    {
+                        Center = new Position(point.Lat, point.Lon),
+                        Radius = Distance.FromMeters(point.ProbabilityRadius * 1852d),
+                        StrokeColor = Color.FromHex(point.Color),
+                        FillColor = Color.FromHex(point.Color).MultiplyAlpha(0.2)
+                    });
                 }
 
                 var line = LineManager.DrawMultiColorLine(LineManager.LineType.TYPHOON,

@@ -301,6 +301,8 @@ namespace AndroidHost
             if (items != null)
                 for (var i = 0; i < items.Count; i++)
                     line.Append("\n").Append(' ', 4).Append('[').Append(i).Append("] ").Append(items[i]);
+            if (element is Xamarin.Forms.GoogleMaps.Map map)
+                line.Append("\n").Append(' ', 4).Append($"{map.Polylines.Count} polylines, {map.Polygons.Count} polygons, {map.Circles.Count} circles");
             return line.ToString();
         }
 
@@ -457,16 +459,34 @@ namespace AndroidHost
                     return;
                 }
             }
-            foreach (var map in VisibleElements().OfType<Xamarin.Forms.GoogleMaps.Map>())
+            var (map, pin) = FindPin(nameOrText);
+            if (pin != null)
             {
-                var pin = map.Pins.FirstOrDefault(p => string.Equals(p.Label, nameOrText, StringComparison.OrdinalIgnoreCase));
-                if (pin != null)
-                {
-                    map.SendPinClicked(pin);
-                    return;
-                }
+                map.SendPinClicked(pin);
+                return;
             }
             TapElement(Require(nameOrText));
+        });
+
+        /// <summary>The pin with this label that a finger hits: the topmost, which is the one added last.</summary>
+        (Xamarin.Forms.GoogleMaps.Map, Xamarin.Forms.GoogleMaps.Pin) FindPin(string label)
+        {
+            foreach (var map in VisibleElements().OfType<Xamarin.Forms.GoogleMaps.Map>())
+            {
+                var pin = map.Pins.LastOrDefault(p => string.Equals(p.Label, label, StringComparison.OrdinalIgnoreCase));
+                if (pin != null)
+                    return (map, pin);
+            }
+            return (null, null);
+        }
+
+        /// <summary>Taps the info window of the map pin with this label (the topmost one).</summary>
+        public void Info(string label) => OnMain(() =>
+        {
+            var (map, pin) = FindPin(label);
+            if (pin == null)
+                throw new DeviceException($"No map pin on screen is labelled \"{label}\".");
+            map.SendInfoWindowClicked(pin);
         });
 
         void TapElement(Element target)

@@ -3,9 +3,11 @@
 // each line starting with "» ".
 //
 //   show                     the current page: tabs (by index), toolbar, title view, elements
-//                            (type #name "text"), dialogs
-//   tap <name|text>          tap a button, tab, toolbar item, list row, map pin (by label), radio button,
-//                            or anything tappable (title view elements too; an icon button by its image)
+//                            (type #name "text"; a map's pins, then its shape counts), dialogs
+//   tap <name|text>          tap a button, tab, toolbar item, list row, map pin (by label, the topmost),
+//                            radio button, or anything tappable (title view elements too; an icon button
+//                            by its image)
+//   info <label>             tap the info window of the map pin with that label (the topmost)
 //   tab <n>                  select the n-th tab (from 0) of the tabbed page on screen
 //   type <name|text> <text>  focus an input and type the text in place of its contents
 //   enter <name|text>        press the keyboard's return key in an input
@@ -30,6 +32,7 @@ namespace AndroidHost
         const string Usage = @"commands:
   show                       the current page (tabs by index, title view, elements, dialogs)
   tap <name|text>            tap a button, tab, toolbar item, list row, map pin, radio button or tappable element
+  info <label>               tap the info window of the map pin with that label
   tab <n>                    select the n-th tab (from 0)
   type <name|text> <text>    focus an input and type the text
   enter <name|text>          press the return key in an input
@@ -82,6 +85,9 @@ namespace AndroidHost
                         case "tap":
                             device.Tap(rest);
                             break;
+                        case "info":
+                            device.Info(rest);
+                            break;
                         case "tab":
                             device.SelectTab(int.Parse(rest, CultureInfo.InvariantCulture));
                             break;
@@ -110,6 +116,9 @@ namespace AndroidHost
                         case "answer":
                         {
                             var (button, text) = Split(rest);
+                            // A button whose text has spaces ("항차 삭제") is answered unquoted too.
+                            if (device.Dialogs.LastOrDefault()?.Buttons.Contains(rest) == true)
+                                (button, text) = (rest, "");
                             device.Answer(button, text.Length > 0 ? text : null);
                             break;
                         }

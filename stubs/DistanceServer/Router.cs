@@ -1,6 +1,6 @@
 // Stands in for the routing server's distance engine: each leg is the great circle between the two
-// named places, with waypoints along it, SECA flags and the SECA distance from the areas in
-// ServerData/seca_areas.json. It does not route around land, and the canal, piracy and SECA-bypass
+// named places, with waypoints along it, SECA flags and the SECA distance from the areas that the app
+// draws (001_DistanceMobileCore/Resources/SECA_Area.json). It does not route around land, and the canal, piracy and SECA-bypass
 // options of the request do not change the route.
 using System;
 using System.Collections.Generic;
@@ -15,12 +15,12 @@ namespace DistanceServer
         private const double WaypointStepNm = 250;
         private const double SampleStepNm = 5;
 
-        // Each area is a list of (lat, lon) corners; areas do not cross the antimeridian.
+        // Each outline is a list of (lat, lon) corners; outlines do not cross the antimeridian.
         private readonly List<(double Lat, double Lon)[]> secaAreas;
 
         public Router(JArray areas)
         {
-            secaAreas = areas.Select(a => a["polygon"].Select(c => ((double)c[0], (double)c[1])).ToArray()).ToList();
+            secaAreas = areas.SelectMany(a => a["Coordinates"]).Select(o => o.Select(c => ((double)c[0], (double)c[1])).ToArray()).ToList();
         }
 
         public JObject Leg(string fromName, (double Lat, double Lon) from, string toName, (double Lat, double Lon) to)

@@ -5,6 +5,7 @@
 // ServerData/ beside the assembly; users, sessions and crash reports are kept in the data folder.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -40,7 +41,7 @@ namespace DistanceServer
             typhoons = (JArray)Load("typhoons.json");
             bunkerPrices = (JObject)Load("bunker_prices.json");
             settings = (JObject)Load("settings.json");
-            router = new Router((JArray)Load("seca_areas.json"));
+            router = new Router((JArray)Load("SECA_Area.json"));
 
             routes = new Dictionary<string, Func<JObject, JToken>>(StringComparer.OrdinalIgnoreCase)
             {
@@ -238,7 +239,7 @@ namespace DistanceServer
         private static double Detour((double Lat, double Lon) from, (double Lat, double Lon) via, (double Lat, double Lon) to) =>
             Router.Distance(from, via) + Router.Distance(via, to) - Router.Distance(from, to);
 
-        // Ports and routing points by name, ignoring case.
+        // Ports and routing points by name, ignoring case; a position by "lat,lon" (Coordinate.Name).
         private (double Lat, double Lon)? Find(string name)
         {
             var port = ports.FirstOrDefault(p => string.Equals((string)p["파일이름"], name, StringComparison.OrdinalIgnoreCase));
@@ -247,7 +248,14 @@ namespace DistanceServer
                 return ((double)port["위도"], (double)port["경도"]);
             }
             var rp = routingPoints.FirstOrDefault(p => string.Equals((string)p["portName"], name, StringComparison.OrdinalIgnoreCase));
-            return rp == null ? null : ((double)rp["portLatitude"], (double)rp["portLongitude"]);
+            if (rp != null)
+            {
+                return ((double)rp["portLatitude"], (double)rp["portLongitude"]);
+            }
+            var parts = name.Split(',');
+            return parts.Length == 2 && double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var lat) && Math.Abs(lat) <= 90
+                && double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var lon) && Math.Abs(lon) <= 180
+                ? (lat, lon) : null;
         }
 
         private JObject BunkerPrices(JObject request)

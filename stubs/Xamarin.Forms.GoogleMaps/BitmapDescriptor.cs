@@ -19,7 +19,7 @@ namespace Xamarin.Forms.GoogleMaps
 
         public BitmapDescriptorType Type { get; }
 
-        /// <summary>Cache key chosen by the caller; empty when none was given.</summary>
+        /// <summary>Cache key chosen by the caller; a default marker without one is keyed by its colour.</summary>
         public string Id { get; }
 
         public Color Color { get; private set; }
@@ -35,7 +35,7 @@ namespace Xamarin.Forms.GoogleMaps
 
     public static class BitmapDescriptorFactory
     {
-        public static BitmapDescriptor DefaultMarker(Color color, string id = null) => BitmapDescriptor.Default(color, id);
+        public static BitmapDescriptor DefaultMarker(Color color, string id = null) => BitmapDescriptor.Default(color, id ?? "DefaultMarker " + color.ToHex());
 
         public static BitmapDescriptor FromView(View view, string id = null) => BitmapDescriptor.FromView(view, id);
     }

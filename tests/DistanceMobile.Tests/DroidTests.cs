@@ -139,7 +139,10 @@ namespace DistanceMobile.Tests
 
             Assert.Same(red, factory.ToNative(BitmapDescriptorFactory.DefaultMarker(Color.Blue, "a")));
             Assert.NotSame(red, factory.ToNative(BitmapDescriptorFactory.DefaultMarker(Color.Red, "b")));
-            var noId = BitmapDescriptorFactory.DefaultMarker(Color.Red);
+            // A default marker without an id is keyed by its colour, as the storm pins are.
+            Assert.Same(factory.ToNative(BitmapDescriptorFactory.DefaultMarker(Color.Red)), factory.ToNative(BitmapDescriptorFactory.DefaultMarker(Color.Red)));
+            Assert.NotSame(factory.ToNative(BitmapDescriptorFactory.DefaultMarker(Color.Red)), factory.ToNative(BitmapDescriptorFactory.DefaultMarker(Color.Green)));
+            var noId = BitmapDescriptorFactory.FromView(new Label());
             Assert.NotSame(factory.ToNative(noId), factory.ToNative(noId));
         }
 

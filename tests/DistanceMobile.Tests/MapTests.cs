@@ -104,6 +104,7 @@ namespace DistanceMobile.Tests
             var map = GoogleMap(device);
             Assert.NotEmpty(map.Polygons);
             Assert.Contains(map.Pins, p => MarkerManager.MarkerType.TYPHOON.Equals(p.Tag));
+            Assert.Equal(map.Pins.Count(p => MarkerManager.MarkerType.TYPHOON.Equals(p.Tag)), map.Circles.Count);
             Assert.Equal(4, map.Pins.Count(p => MarkerManager.MarkerType.NONE_CLICK.Equals(p.Tag)));
             Assert.Equal(new[] { "BUSAN", "SINGAPORE" }, map.Pins.Where(p => MarkerManager.MarkerType.ROUTING_POINT.Equals(p.Tag)).Select(p => p.Label));
             Assert.NotEmpty(map.Polylines);
@@ -124,6 +125,13 @@ namespace DistanceMobile.Tests
             Assert.IsType<PortRotationPage>(device.CurrentPage);
             Assert.True(BaseViewModel.DataStore.Items[1].Distance > 0);
 
+            // A position is asked for as "lat,lon", and the route passes through it.
+            var position = new Coordinate(22.258333, 114.166667, TimeSpan.FromHours(8));
+            device.MainThread.Send(() => BaseViewModel.DataStore.Items[1].Port = position);
+            GetDistance(device);
+            Assert.InRange(BaseViewModel.DataStore.Items[1].Distance, 1000, 1200);
+            Assert.Contains(GetDistanceManager.LastResult.DistanceRouteData.Pins, p => p.Label == position.Name);
+
             device.MainThread.Send(() => BaseViewModel.DataStore.Items[1].Port = new Port { Name = "ATLANTIS" });
             GetDistance(device);
             Assert.Contains("toast Unknown port: ATLANTIS", device.Log);
@@ -132,7 +140,7 @@ namespace DistanceMobile.Tests
         [Fact]
         public async Task MapBypass_AnEcaRouteOffersTheChoiceAndAsksForTheRouteAgain()
         {
-            using var device = await LaunchWithPorts(true, "ROTTERDAM", "HAMBURG");
+            using var device = await LaunchWithPorts(true, "HAMBURG", "ROTTERDAM");
             var count = DistanceCount(device);
             GetDistance(device);
             Assert.Equal("[ActionSheet] ECA bypass option | [Keep route] | [Bypass ECA] | [Minimize ECA] | [Cancel]", LastDialog(device));
@@ -142,6 +150,8 @@ namespace DistanceMobile.Tests
             Assert.IsType<MapPage>(device.CurrentPage);
             Assert.True(BaseViewModel.DataStore.Items[1].Eca > 0);
             Assert.True(BaseViewModel.DataStore.Items[1].IsSecaPort);
+            // The server flags the SECA that the map draws, and HAMBURG lies outside it.
+            Assert.False(BaseViewModel.DataStore.Items[0].IsSecaPort);
         }
 
         [Fact]
@@ -149,18 +159,19 @@ namespace DistanceMobile.Tests
         {
             using var device = await LaunchWithPorts(false, "ROTTERDAM", "FUJAIRAH", "SINGAPORE");
             GetDistance(device);
-            Pin RoutePin(string label) => GoogleMap(device).Pins.First(p => MarkerManager.MarkerType.ROUTING_POINT.Equals(p.Tag) && p.Label == label);
 
             // The start of the first leg offers the canal it could pass.
-            TapPin(device, RoutePin("ROTTERDAM"));
+            device.Tap("ROTTERDAM");
             Assert.StartsWith("[ActionSheet] Menu | [항차 삭제] | [SUEZ CANAL]", LastDialog(device));
             device.Answer("SUEZ CANAL");
             Assert.Equal(new[] { "ROTTERDAM", "SUEZ CANAL", "FUJAIRAH", "SINGAPORE" }, GetDistanceManager.LastResult.RequestPorts);
 
-            TapPin(device, RoutePin("FUJAIRAH"));
+            device.Info("FUJAIRAH");
             device.Answer("항차 삭제");
             Assert.Equal(new[] { "ROTTERDAM", "SUEZ CANAL", "SINGAPORE" }, GetDistanceManager.LastResult.RequestPorts);
             Assert.Equal(2, GetDistanceManager.LastResult.GetDistanceData.Count);
+            Assert.Equal(new[] { "ROTTERDAM", "SINGAPORE" }, BaseViewModel.DataStore.Items.Select(i => i.Port.Name));
+            Assert.Equal(GetDistanceManager.LastResult.GetDistanceData.TotalDistance, BaseViewModel.DataStore.Total.Distance, 1);
         }
 
         [Fact]
@@ -187,17 +198,21 @@ namespace DistanceMobile.Tests
 
             GetDistance(device);
             var distance = BaseViewModel.DataStore.Total.Distance;
-            TapTitleButton(device);
-            device.Tap("プロファイル保存");
-            device.Answer(device.Dialogs.Last().Buttons.First(b => b.StartsWith("1. ")));
-            device.Answer("OK", "BusanShanghai");
-            Assert.Equal("1. BusanShanghai", FileManager.GetSlotFileNames()[0]);
-            Assert.Equal("BusanShanghai", BaseViewModel.DataStore.DataName);
+            // A cancelled name closes the sheet, so the next tap opens it again.
+            foreach (var name in new[] { null, "Busan/Shanghai" })
+            {
+                TapTitleButton(device);
+                device.Tap("プロファイル保存");
+                device.Answer(device.Dialogs.Last().Buttons.First(b => b.StartsWith("1. ")));
+                device.Answer(name == null ? "ｷｬﾝｾﾙ" : "OK", name);
+            }
+            Assert.Equal("1. Busan/Shanghai", FileManager.GetSlotFileNames()[0]);
+            Assert.Equal("Busan/Shanghai", BaseViewModel.DataStore.DataName);
 
             device.MainThread.Send(() => BaseViewModel.DataStore.Clear());
             TapTitleButton(device);
             device.Tap("プロファイル読込");
-            device.Answer("1. BusanShanghai");
+            device.Answer("1. Busan/Shanghai");
 
             Assert.Equal(new[] { "BUSAN", "SHANGHAI" }, BaseViewModel.DataStore.Items.Select(i => i.Port.Name));
             Assert.Equal(distance, BaseViewModel.DataStore.Total.Distance);

@@ -156,6 +156,9 @@ namespace DistanceMobile.Tests
             Assert.Equal(7, typhoon.Pins.Count);
             Assert.All(typhoon.Pins, p => Assert.Equal(MarkerManager.MarkerType.TYPHOON, p.Tag));
             Assert.Equal(5, typhoon.Polylines.Count);
+            // A probability circle at each point, its radius sent in nautical miles.
+            Assert.Equal(typhoon.Pins.Select(p => p.Position), typhoon.Circles.Select(c => c.Center));
+            Assert.Equal(60 * 1852d, typhoon.Circles[0].Radius.Meters);
         }
 
         [Fact]

@@ -96,7 +96,7 @@ namespace DistanceMobile.Controls
                     // A null input means the prompt was cancelled, so nothing is saved.
                     if (input == null)
                     {
-                        await bottomSheet.CloseSheet();
+                        await CloseSheet();
                         return;
                     }
                     // Allowed characters are the katakana block, the 一-龯 kanji range, hiragana and

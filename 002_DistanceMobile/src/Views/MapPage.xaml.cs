@@ -453,6 +453,13 @@ namespace DistanceMobile.Views
                     }
                 }
 
+                // 항차 삭제 takes the port out of the rotation too. DeleteItem clears LastResult, so
+                // it runs after the stop list above is rebuilt from it.
+                if (action.Equals("항차 삭제"))
+                {
+                    MapViewModel.DataStore.DeleteItem(MapViewModel.DataStore.Items.FirstOrDefault(item => item.Port.Name.Equals(pressedPortName, StringComparison.InvariantCultureIgnoreCase))?.Id);
+                }
+
                 // The recalculation replaces the route data, and DrawMap then redraws from the
                 // flags and data it set.
                 await MapViewModel.GetDistanceAndDraw(routingPointList, MapViewModel.Setting.IsShowBypassOption);
