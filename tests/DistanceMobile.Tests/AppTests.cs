@@ -72,7 +72,8 @@ namespace DistanceMobile.Tests
                 Assert.IsType<LoginPage>(device.CurrentPage);
 
                 device.Type("passwordEntry", "pass1");
-                device.Tap("signInButton");
+                device.Enter("passwordEntry");
+                Assert.False(device.KeyboardShown);
                 var main = Assert.IsType<MainPage>(Application.Current.MainPage);
                 Assert.Equal(4, main.Children.Count);
             }

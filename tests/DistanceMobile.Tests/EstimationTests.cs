@@ -107,6 +107,12 @@ namespace DistanceMobile.Tests
             }
             Assert.Equal("Bunker cost: 180,000.00", Text(device, "bunkerCost"));
 
+            // A price typed before the slot has a fuel type stays with that slot alone.
+            EnterFigure(device, "ecaMainPrice", "555");
+            Assert.False(device.Activity.IsFinishing);
+            Assert.Equal("Price: 555.00", Text(device, "ecaMainPrice"));
+            Assert.Equal("Price: 0.00", Text(device, "ecaSubPrice"));
+
             device.Tap("ecaMainType");
             device.Tap("MGO");
             Assert.Equal("Fuel: MGO", device.MainThread.Send(() => ((Label)((StackLayout)device.Find("ecaMainType")).Children[0]).Text));
@@ -166,6 +172,8 @@ namespace DistanceMobile.Tests
         public void EstimationVesselPick_SearchesTheServersVesselsAndLoadsOrClearsConsumption()
         {
             using var device = OpenEstimationTab();
+            // After Clear's lump sum of 0, a vessel's consumption is costed again.
+            device.Tap("clearButton");
             device.Tap("bunkerInfoButton");
             device.Tap("loadVesselButton");
             Assert.IsType<VesselManagerPage>(device.CurrentPage);
@@ -181,6 +189,7 @@ namespace DistanceMobile.Tests
             Assert.Equal("Ballast: 45.00", Text(device, "normalMainBallast"));
             Assert.Equal("Work: 0.30", Text(device, "ecaSubWork"));
             Assert.Equal("Vessel: STAND-IN CAPESIZE", Text(device, "Vessel:"));
+            Assert.Equal("Bunker cost: 586,800.00", Text(device, "bunkerCost"));
             // The main engine's 978 t (now HSFO) priced at 400; the auxiliary MGO has no price yet.
             EnterFigure(device, "normalMainPrice", "400");
             Assert.Equal("Bunker cost: 391,200.00", Text(device, "bunkerCost"));

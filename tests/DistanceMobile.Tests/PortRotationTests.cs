@@ -96,6 +96,8 @@ namespace DistanceMobile.Tests
             device.Type("PortTextEdit", "ang");
             Assert.Equal(new[] { "SHANGHAI", "LOS ANGELES" }, device.MainThread.Send(() =>
                 device.CurrentPage.FindByName<DXCollectionView>("PortGrid").Items.Cast<Port>().Select(p => p.Name).ToArray()));
+            device.Enter("PortTextEdit");
+            Assert.False(device.KeyboardShown);
             device.Tap("SHANGHAI");
 
             device.Tap("addPortButton");

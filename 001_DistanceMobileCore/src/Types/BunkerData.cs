@@ -136,6 +136,8 @@ namespace DistanceMobileCore.Types
             }
 
             BunkerConsumption = consumption;
+            // The cost is worked out from the loaded consumption again, no longer kept as a lump sum.
+            IsLumpsum = false;
         }
 
         private static BunkerType? ParseBunkerType(string text)

@@ -142,7 +142,7 @@ namespace DistanceMobile.ViewModels
             CalculateBunkerAmount();
         }
 
-        public void OnPriceValueChanged(BunkerType type, double price)
+        public void OnPriceValueChanged(BunkerType? type, double price)
         {
             ChangeBunkerValue(type, price);
             CalculateBunkerAmount();
@@ -153,8 +153,14 @@ namespace DistanceMobile.ViewModels
         /// Each check is independent, not else-if. When several slots use the same fuel type, one
         /// price updates all of them, e.g. main and auxiliary both on one type get the same value.
         /// </summary>
-        private void ChangeBunkerValue(BunkerType type, double value)
+        private void ChangeBunkerValue(BunkerType? type, double value)
         {
+            // A slot with no fuel type yet shares its price with no other slot.
+            if (type == null)
+            {
+                return;
+            }
+
             if (type == Bunker.BunkerConsumption.NormalMain.BunkerType)
             {
                 Bunker.NormalMainPrice = value;

@@ -93,7 +93,7 @@ namespace DistanceMobile.Views
                 viewModel.Bunker.NormalMainPrice = price.LimitMaxValue(100000);
                 // The view model recalculates PriceText from the normal bunker type and the new
                 // price.
-                viewModel.OnPriceValueChanged(viewModel.Bunker.BunkerConsumption.NormalMain.BunkerType.Value, viewModel.Bunker.NormalMainPrice);
+                viewModel.OnPriceValueChanged(viewModel.Bunker.BunkerConsumption.NormalMain.BunkerType, viewModel.Bunker.NormalMainPrice);
                 // Set only after the price change has been applied, so the label shows the updated
                 // text.
                 PriceHintLabel.Text = $"{AppResources.Price}{Environment.NewLine}" + $"{viewModel.PriceText}";

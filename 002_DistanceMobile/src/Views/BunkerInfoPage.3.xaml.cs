@@ -35,9 +35,9 @@ namespace DistanceMobile.Views
             {
                 this.viewModel.Bunker.EcaMainPrice = value.LimitMaxValue(100000);
 
-                // Only the fuel type of the ECA main entry gets the new price. BunkerType.Value
-                // throws if that type was never set.
-                this.viewModel.OnPriceValueChanged(this.viewModel.Bunker.BunkerConsumption.EcaMain.BunkerType.Value, this.viewModel.Bunker.EcaMainPrice);
+                // The slots of the ECA main entry's fuel type get the new price; with no fuel type
+                // set yet, only this slot has it.
+                this.viewModel.OnPriceValueChanged(this.viewModel.Bunker.BunkerConsumption.EcaMain.BunkerType, this.viewModel.Bunker.EcaMainPrice);
 
                 // The status label changes only after a price edit. Consumption edits recalculate
                 // without touching it.
@@ -108,9 +108,9 @@ namespace DistanceMobile.Views
             {
                 this.viewModel.Bunker.NormalSubPrice = value.LimitMaxValue(100000);
 
-                // Only the fuel type of the normal sub entry gets the new price. BunkerType.Value
-                // throws if that type is unset.
-                this.viewModel.OnPriceValueChanged(this.viewModel.Bunker.BunkerConsumption.NormalSub.BunkerType.Value, this.viewModel.Bunker.NormalSubPrice);
+                // The slots of the normal sub entry's fuel type get the new price; with no fuel type
+                // set yet, only this slot has it.
+                this.viewModel.OnPriceValueChanged(this.viewModel.Bunker.BunkerConsumption.NormalSub.BunkerType, this.viewModel.Bunker.NormalSubPrice);
 
                 this.PriceHintLabel.Text = "CONSUMPTION COMPLETE" + Environment.NewLine + "RESULT : USD";
             }

@@ -23,7 +23,7 @@ namespace DistanceMobile.Views
                 // The entry's MaxValue already limits input. This caps the value a second time
                 // before it is stored.
                 viewModel.Bunker.EcaSubPrice = price.LimitMaxValue(100000d);
-                viewModel.OnPriceValueChanged(viewModel.Bunker.BunkerConsumption.EcaSub.BunkerType.Value, viewModel.Bunker.EcaSubPrice);
+                viewModel.OnPriceValueChanged(viewModel.Bunker.BunkerConsumption.EcaSub.BunkerType, viewModel.Bunker.EcaSubPrice);
                 PriceHintLabel.Text = string.Concat("", Environment.NewLine, "");
             }
         }

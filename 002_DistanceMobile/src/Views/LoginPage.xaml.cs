@@ -62,6 +62,7 @@ namespace DistanceMobile.Views
 
         async void SignIn_Clicked(object sender, EventArgs e)
         {
+            this.HideKeyboard();
             // An app that must be updated does not sign in.
             if (updateMessage != null)
             {

@@ -77,6 +77,9 @@ namespace DistanceMobile.Views
             {
                 PortTextEdit.Focus();
             }
+
+            // The search is complete, so the keyboard goes down (focusing an entry brings it up).
+            this.HideKeyboard();
         }
     }
 }
