@@ -35,16 +35,17 @@ namespace DistanceMobileCore
             {
                 foreach (var point in track)
                 {
+                    var color = Color.FromHex(point.Color);
                     mapObject.Pins.Add(MarkerManager.DrawMarker(MarkerManager.MarkerType.TYPHOON,
-                        BitmapDescriptorFactory.DefaultMarker(Color.FromHex(point.Color)),
+                        BitmapDescriptorFactory.DefaultMarker(color),
                         new GeoPoint(point.Lat, point.Lon), point.Name, point.TimeStr));
                     // The probability radius is in nautical miles.
                     mapObject.Circles.Add(new Circle
                     {
                         Center = new Position(point.Lat, point.Lon),
                         Radius = Distance.FromMeters(point.ProbabilityRadius * 1852d),
-                        StrokeColor = Color.FromHex(point.Color),
-                        FillColor = Color.FromHex(point.Color).MultiplyAlpha(0.2)
+                        StrokeColor = color,
+                        FillColor = color.MultiplyAlpha(0.2)
                     });
                 }
 
