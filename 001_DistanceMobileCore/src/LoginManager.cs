@@ -10,7 +10,7 @@ namespace DistanceMobileCore
 {
     public static class LoginManager
     {
-        private static readonly Uri loginUri = new Uri("http://login-server.example:2429/mobile/ReqLogOn");
+        private static readonly Uri loginUri = new Uri("https://login-server.example:2429/mobile/ReqLogOn");
 
         public static string GetLastLoginUser()
         {
@@ -40,10 +40,10 @@ namespace DistanceMobileCore
             loginProtocol.SetUserInfo(userId, password);
 
             string result = await httpCommunicator.Post(loginUri, loginProtocol);
-            JObject jObject = JObject.Parse(result);
 
             try
             {
+                JObject jObject = JObject.Parse(result);
                 if (int.Parse(jObject["result"].ToString()) != 200)
                 {
                     throw new NPRuntimeException(jObject["message"].ToString());

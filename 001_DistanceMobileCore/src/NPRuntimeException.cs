@@ -6,7 +6,7 @@ namespace DistanceMobileCore
     {
         public NPRuntimeException() { }
 
-        public NPRuntimeException(string message) { Message = message; }
+        public NPRuntimeException(string message) : base(message) { Message = message; }
 
         private string message;
 

@@ -13,10 +13,11 @@ namespace DistanceMobileCore
             {
                 var res = JsonLib.Serialize(data, false);
                 var path = FileManager.GetSlotPath(index, title);
+                var encrypted = CryptoManager.GetInstance().EncryptBySavedKey(res);
                 // Every file in the slot's directory is removed first, so only this save remains
                 // there.
                 FileManager.DeleteFiles(Path.GetDirectoryName(path));
-                FileManager.WriteFile(path, CryptoManager.GetInstance().EncryptBySavedKey(res));
+                FileManager.WriteFile(path, encrypted);
             }
             catch
             {

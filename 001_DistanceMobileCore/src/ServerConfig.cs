@@ -4,7 +4,7 @@ namespace DistanceMobileCore
 {
     public static class ServerConfig
     {
-        public static readonly string OldEdgeApiBaseUrl = "http://edge-api.example/";
+        public static readonly string OldEdgeApiBaseUrl = "https://edge-api.example/";
 
         /// <summary>
         /// When DISTANCE_SERVER (for example http://127.0.0.1:5080) is set, every request goes to that

@@ -27,7 +27,8 @@ namespace DistanceMobileCore
                 pathFlat = FileManager.GetPackageFilePath("UserSession_" + userId + ".session");
             }
 
-            // If neither file exists, the session key keeps whatever value it already held.
+            // If neither file exists, the session key is left empty.
+            sessionKey = "";
             try
             {
                 if (File.Exists(pathPlatform))

@@ -75,13 +75,27 @@ namespace DistanceMobile.Tests
 
             var line = LineManager.DrawMultiColorLine(LineManager.LineType.ROUTE, new[] { Color.Red }, new[] { from, to }).Single();
 
-            // A 60° arc, about 3,608 nm on WGS84: ends, plus one point per started 100 nm (the first repeats the start).
-            Assert.InRange(miles, 3590, 3630);
+            // A 60° arc, 3,612.4 nm on WGS84 (the iteration runs until it converges): ends, plus one point per started 100 nm (the first repeats the start).
+            Assert.InRange(miles, 3612.3, 3612.6);
             Assert.Equal(2 + (int)Math.Ceiling(miles / 100), line.Positions.Count);
             Assert.Equal(new Position(45, 90), line.Positions.Last());
             // A great circle between two points on 45°N bulges towards the pole (about 54.7°N mid-way).
             Assert.InRange(line.Positions.Max(p => p.Latitude), 54.0, 55.5);
             Assert.Equal(3, LineManager.GetLineWidth(LineManager.LineType.ROUTE));
+        }
+
+        [Fact]
+        public void GeoLib_PointsOnTheNinetiethMeridianAndAcrossTheAntimeridian()
+        {
+            // A great circle along 90°E or 90°W stays on that meridian.
+            Assert.Equal(90, GeoLib.GetGreatCirclePoint(new GeoPoint(0, 90), new GeoPoint(20, 90), 0.5).Longitude, 6);
+            Assert.Equal(-90, GeoLib.GetGreatCirclePoint(new GeoPoint(10, -90), new GeoPoint(30, -90), 0.25).Longitude, 6);
+
+            // A rhumb point across 180° leaves the caller's points as they were.
+            var from = new GeoPoint(0, 170);
+            var to = new GeoPoint(0, -170);
+            Assert.Equal(180, Math.Abs(GeoLib.GetRhumblinePoint(from, to, 0.5).Longitude), 6);
+            Assert.Equal((170d, -170d), (from.Longitude, to.Longitude));
         }
 
         [Fact]

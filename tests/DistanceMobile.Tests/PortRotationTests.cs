@@ -194,6 +194,19 @@ namespace DistanceMobile.Tests
             device.Tap("addPortButton");
             var history = device.MainThread.Send(() => device.CurrentPage.FindByName<DXCollectionView>("PortHistoryListView").Items.Cast<Port>().Select(p => p.Name).ToArray());
             Assert.Equal(new[] { "TOKYO" }.Concat(names.Skip(2).Where(n => n != "TOKYO").Reverse()).Concat(new[] { "SHANGHAI" }), history);
+
+            // A listed port whose name starts with a stored one's does not take its place.
+            device.Back();
+            device.MainThread.Send(() => PortManager.Ports.Insert(0, new Port { Name = "TOKYO BAY", CountryCode = "JP" }));
+            try
+            {
+                device.Tap("addPortButton");
+                Assert.Equal("TOKYO", device.MainThread.Send(() => device.CurrentPage.FindByName<DXCollectionView>("PortHistoryListView").Items.Cast<Port>().First().Name));
+            }
+            finally
+            {
+                device.MainThread.Send(() => PortManager.Ports.RemoveAt(0));
+            }
         }
 
         [Fact]

@@ -92,6 +92,10 @@ namespace DistanceMobile.Tests
             await GetDistanceManager.GetDistance(rotation, new List<string> { "BUSAN", "SUEZ CANAL", "ROTTERDAM" }, SecaBypassOption.NONE);
             Assert.Equal(key, SessionManager.GetSessionKey());
             Assert.Equal("SUEZ CANAL", GetDistanceManager.LastResult.GetDistanceData[0].ToPort);
+
+            // Another user, with no session of their own, does not go on with this user's key.
+            await SignUpAndLogIn();
+            Assert.Equal("", SessionManager.GetSessionKey());
         }
 
         [Fact]
@@ -136,7 +140,8 @@ namespace DistanceMobile.Tests
         public async Task AQueuedCrashReportArrivesAtTheServer()
         {
             var mark = "server-test " + Guid.NewGuid();
-            CrashReportManager.SendReport(mark);
+            // Reported as the app's handlers catch it, as an Exception, its message still goes.
+            CrashReportManager.SendReport((Exception)new NPRuntimeException(mark));
 
             // The sender posts one queued report every 10 s, so reports that earlier tests queued go first.
             var queued = JArray.Parse(CryptoManager.GetInstance().DecryptByDefaultKey(FileManager.ReadFile(FileManager.GetFilePath("CRASH_REPORT.dat")))).Count;
@@ -145,7 +150,7 @@ namespace DistanceMobile.Tests
             {
                 await Task.Delay(200);
             }
-            Assert.Contains(mark, File.ReadAllText(log));
+            Assert.Contains(File.ReadAllLines(log), l => (string)JObject.Parse(l)["report"]["UserMessage"] == mark);
         }
 
         [Fact]

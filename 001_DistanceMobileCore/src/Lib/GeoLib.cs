@@ -381,6 +381,8 @@ namespace DistanceMobileCore.Lib
 		{
 			//変数初期化
 			double Lonmid = 0.0;
+			fromp = fromp.Clone();
+			top = top.Clone();
 
 			//本初経線をまたいでいるかどうか判定
 			if (Math.Abs(fromp.Longitude - top.Longitude) > 180.0)
@@ -559,7 +561,7 @@ namespace DistanceMobileCore.Lib
 				x = ((e * cy * c + cz) * sy * c + y) * sa;
 				x = (1d - c) * x * wf + p2.ILongX * 3.2320912073969064E-09 - p1.ILongX * 3.2320912073969064E-09;
 			}
-			while (Math.Abs(d - x) >= 5E+20);
+			while (Math.Abs(d - x) >= 5E-14);
 
 			x = Math.Sqrt((1d / wr / wr - 1d) * c2a + 1d) + 1d;
 			x = (x - 2d) / x;
@@ -1054,8 +1056,8 @@ namespace DistanceMobileCore.Lib
 		public static PointLL CreatePointLL(V3D v3d)
 		{
 			// X and Z are the equatorial-plane axes matching CreatePoint3D (x uses sin lon, z uses
-			// cos lon), and Y is the polar axis. When Z is zero, the longitude is forced to 0.
-			var iLongX = v3d.Z != 0 ? (int)(Math.Atan2(v3d.X, v3d.Z) * (180.0 / Math.PI * 5400000.0)) : 0;
+			// cos lon), and Y is the polar axis.
+			var iLongX = (int)(Math.Atan2(v3d.X, v3d.Z) * (180.0 / Math.PI * 5400000.0));
 			var iLatY = (int)(Math.Asin(v3d.Y) * (180.0 / Math.PI * 5400000.0));
 			var iHeightZ = (int)(0);
 

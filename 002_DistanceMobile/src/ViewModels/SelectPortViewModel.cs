@@ -184,12 +184,12 @@ namespace DistanceMobile.ViewModels
                                                            out var idArray))
                 {
 
-                    // Names are matched by prefix, so a stored name can resolve to a different
+                    // Names are matched whole, so a stored name never resolves to a different
                     // port whose name starts the same way. Duplicate names are dropped before the
                     // lookup.
                     foreach (var portHistory in idArray.ToString().Split(',').Distinct())
                     {
-                        PortHistory.Add(PortManager.Ports.FirstOrDefault(e => e.Name.StartsWith(portHistory)));
+                        PortHistory.Add(PortManager.Ports.FirstOrDefault(e => e.Name == portHistory));
                     }
 
                     //Drop names that were not found

@@ -51,9 +51,8 @@ namespace DistanceMobile.Views
                     Messages.Get(MessagesKey.CommonError),
                     "OK"
                 );
-                // Both handlers rethrow after the alert, so the error still propagates from this
+                // Neither handler rethrows after the alert, as nothing would catch an error from this
                 // async void method.
-                throw;
             }
             catch (Exception ex1)
             {
@@ -63,7 +62,6 @@ namespace DistanceMobile.Views
                     Messages.Get(MessagesKey.AfterSendReport),
                     "OK"
                 );
-                throw;
             }
         }
 

@@ -63,7 +63,7 @@ namespace DistanceMobile.Views
                 // History is loaded only when no port list has been shown yet. Earlier search or
                 // country results are left in place.
                 if (PortGrid.ItemsSource == null)
-                    Task.Run(LoadHistory);
+                    Device.BeginInvokeOnMainThread(LoadHistory);
             }
             else if (e.Index == 1)
             {
