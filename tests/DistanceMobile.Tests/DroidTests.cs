@@ -231,6 +231,25 @@ namespace DistanceMobile.Tests
                     Thread.Sleep(500);
                     Assert.False(CrashLogHas(message));
 
+                    // The next start's first report joins the stored one, and each is queued once.
+                    var next = new AppProcess();
+                    await Task.Run(() => next.Call("CrashReportManager", "SendReport", new InvalidOperationException("next-" + message), "Android"));
+                    var crypto = next.Call("CryptoManager", "GetInstance");
+                    int[] Counts()
+                    {
+                        try
+                        {
+                            var queue = (string)crypto.GetType().GetMethod("DecryptByDefaultKey").Invoke(crypto, new object[] { File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "CRASH_REPORT.dat")) });
+                            return new[] { "\"" + message, "next-" + message }.Select(m => queue.Split(m).Length - 1).ToArray();
+                        }
+                        catch (Exception)
+                        {
+                            return null; // read while the sender writes it
+                        }
+                    }
+                    // The sender holds a report it is sending outside the file until the send fails.
+                    Assert.True(WaitUntil(() => Counts()?.SequenceEqual(new[] { 1, 1 }) == true, 5), string.Join(",", Counts() ?? new int[0]));
+
                     Environment.SetEnvironmentVariable("DISTANCE_SERVER", server);
                     await Task.Run(() => new AppProcess().Call("CrashReportManager", "StartSendServer"));
 

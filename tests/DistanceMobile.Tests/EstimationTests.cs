@@ -106,6 +106,9 @@ namespace DistanceMobile.Tests
                 TestEnvironment.Server.Log = null;
             }
             Assert.Equal("Bunker cost: 180,000.00", Text(device, "bunkerCost"));
+            // The info shows while its animation plays.
+            device.Tap("infoButton");
+            Assert.True(device.MainThread.Send(() => ((Label)device.Find("infoLabel")).IsVisible));
 
             // A price typed before the slot has a fuel type stays with that slot alone.
             EnterFigure(device, "ecaMainPrice", "555");

@@ -302,6 +302,10 @@ namespace DistanceMobile.Tests
             device.Tap("label1");
             device.SetDate(new DateTime(2027, 1, 5));
             device.Answer("OK");
+            // An afternoon time shows on the 24-hour clock.
+            device.SetTime(new TimeSpan(15, 30, 0));
+            device.Answer("OK");
+            Assert.Contains("#label2 \"15:30", device.Show());
             var rows = Rows(device);
             Assert.Equal(new DateTime(2027, 1, 5), rows[0].Arrival.Date);
             Assert.Equal(new DateTime(2027, 1, 6), rows[1].Arrival.Date);
