@@ -10,6 +10,7 @@ namespace DistanceMobileCore {
         private static readonly Uri crashReportUri;
         
         private static Queue<CrashReport> reportQueue;
+        private static readonly object reportQueueLock = new object();
         private static bool isStarted;
         private static readonly string crashReportFilePath;
 
@@ -38,9 +39,11 @@ namespace DistanceMobileCore {
             
             void PushCrashReport() {
                 try {
-                    var json = JsonLib.Serialize(reportQueue);
-                    var encrypted = CryptoManager.GetInstance().EncryptByDefaultKey(json);
-                    FileManager.WriteFile(crashReportFilePath, encrypted);
+                    lock (reportQueueLock) {
+                        var json = JsonLib.Serialize(reportQueue);
+                        var encrypted = CryptoManager.GetInstance().EncryptByDefaultKey(json);
+                        FileManager.WriteFile(crashReportFilePath, encrypted);
+                    }
                 } catch (Exception) {
                     //ignore
                 }
@@ -51,13 +54,15 @@ namespace DistanceMobileCore {
             while (true) {
                 try {
                     if (reportQueue.Count > 0) {
-                        report = reportQueue.Dequeue();
+                        lock (reportQueueLock)
+                            report = reportQueue.Dequeue();
                         report_protocol.SetReport(report);
 
                         await httpCommunicator.Post(crashReportUri, report_protocol);
                     }
                 } catch (Exception) {
-                    reportQueue.Enqueue(report);
+                    lock (reportQueueLock)
+                        reportQueue.Enqueue(report);
                     httpCommunicator = new HttpCommunicator();
                     report_protocol = new CrashReportProtocol();
                 }
@@ -91,13 +96,15 @@ namespace DistanceMobileCore {
                 }
                 crashReport.UserMessage = message;
                 crashReport.Exception = exception;
-                reportQueue.Enqueue(crashReport);
-                try {
-                    var json = JsonLib.Serialize(reportQueue);
-                    var encrypted = CryptoManager.GetInstance().EncryptByDefaultKey(json);
-                    FileManager.WriteFile(crashReportFilePath, encrypted);
-                } catch (Exception) {
-                    //ignore
+                lock (reportQueueLock) {
+                    reportQueue.Enqueue(crashReport);
+                    try {
+                        var json = JsonLib.Serialize(reportQueue);
+                        var encrypted = CryptoManager.GetInstance().EncryptByDefaultKey(json);
+                        FileManager.WriteFile(crashReportFilePath, encrypted);
+                    } catch (Exception) {
+                        //ignore
+                    }
                 }
             } catch (Exception) {
             }

@@ -85,7 +85,10 @@ namespace DistanceMobile.ViewModels
             {
                 // A failed fetch only shows a toast and leaves bunkerPrice null; ChangeBunkerPrice
                 // then returns without changing any price.
-                await Application.Current.MainPage.DisplayToastAsync(ex.Message, 1000);
+                await Device.InvokeOnMainThreadAsync(async () =>
+                {
+                    await Application.Current.MainPage.DisplayToastAsync(ex.Message, 1000);
+                });
 
                 return;
             }
