@@ -239,7 +239,7 @@ namespace DistanceMobile.Tests
                     {
                         try
                         {
-                            var queue = (string)crypto.GetType().GetMethod("DecryptByDefaultKey").Invoke(crypto, new object[] { File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "CRASH_REPORT.dat")) });
+                            var queue = (string)crypto.GetType().GetMethod("DecryptByDefaultKey").Invoke(crypto, new object[] { FileManager.ReadFile(FileManager.GetFilePath("CRASH_REPORT.dat")) });
                             return new[] { "\"" + message, "next-" + message }.Select(m => queue.Split(m).Length - 1).ToArray();
                         }
                         catch (Exception)

@@ -192,8 +192,8 @@ namespace DistanceMobile.Tests
             device.Tap("TOKYO");
 
             device.Tap("addPortButton");
-            var history = device.MainThread.Send(() => device.CurrentPage.FindByName<DXCollectionView>("PortHistoryListView").Items.Cast<Port>().Select(p => p.Name).ToArray());
-            Assert.Equal(new[] { "TOKYO" }.Concat(names.Skip(2).Where(n => n != "TOKYO").Reverse()).Concat(new[] { "SHANGHAI" }), history);
+            string[] History() => device.MainThread.Send(() => device.CurrentPage.FindByName<DXCollectionView>("PortHistoryListView").Items.Cast<Port>().Select(p => p.Name).ToArray());
+            Assert.Equal(new[] { "TOKYO" }.Concat(names.Skip(2).Where(n => n != "TOKYO").Reverse()).Concat(new[] { "SHANGHAI" }), History());
 
             // A listed port whose name starts with a stored one's does not take its place.
             device.Back();
@@ -201,7 +201,7 @@ namespace DistanceMobile.Tests
             try
             {
                 device.Tap("addPortButton");
-                Assert.Equal("TOKYO", device.MainThread.Send(() => device.CurrentPage.FindByName<DXCollectionView>("PortHistoryListView").Items.Cast<Port>().First().Name));
+                Assert.Equal("TOKYO", History()[0]);
             }
             finally
             {
