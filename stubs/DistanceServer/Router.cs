@@ -1,6 +1,6 @@
 // Stands in for the routing server's distance engine: each leg is the great circle between the two
 // named places, with waypoints along it, SECA flags and the SECA distance from the areas that the app
-// draws (001_DistanceMobileCore/Resources/SECA_Area.json). It does not route around land, and the
+// draws (DistanceMobileCore/Resources/SECA_Area.json). It does not route around land, and the
 // canal, piracy and SECA-bypass options of the request do not change the route.
 using System;
 using System.Collections.Generic;
