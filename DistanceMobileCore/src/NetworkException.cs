@@ -10,12 +10,4 @@ namespace DistanceMobileCore
             Message = message;
         }
     }
-
-    public class UpdateException : NPRuntimeException
-    {
-        public UpdateException(String message)
-        {
-            Message = message;
-        }
-    }
 }
