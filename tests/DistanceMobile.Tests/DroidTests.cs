@@ -1,4 +1,4 @@
-// Tests of the Android head (003_Droid) on the Android stand-in, driven through the device
+// Tests of the Android head (DistanceMobile.Droid) on the Android stand-in, driven through the device
 // (stubs/AndroidHost): the start as Android does it, the renderers as the platform creates them,
 // the keyboard helper, map marker icons and crash reports; and the rules behind them.
 using System;
